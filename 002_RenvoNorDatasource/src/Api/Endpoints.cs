@@ -1,0 +1,27 @@
+using System;
+using System.Net.Http;
+using Refit;
+
+namespace RenvoNor.Datasource.Api
+{
+    public static class Endpoints
+    {
+        public static string BaseEirpointUrl { get { return "https://api.service.example/api"; } }
+
+        /// <summary>
+        /// Builds a new HttpClient on every call. The timeout is in seconds and defaults to 35. The
+        /// "token" header is added only when a token is given.
+        /// </summary>
+        public static HttpClient BaseRenvoNorHttpClient(double timeout = 35.0, string token = null)
+        {
+            HttpClient httpClient = new HttpClient();
+            httpClient.BaseAddress = new Uri(BaseEirpointUrl);
+            httpClient.Timeout = TimeSpan.FromSeconds(timeout);
+            if (token != null) httpClient.DefaultRequestHeaders.Add("token", token);
+
+            return httpClient;
+        }
+
+        public static string BaseBlobStorageUrl = "https://blobstorage.example/episodios/";
+    }
+}

@@ -1,0 +1,10 @@
+namespace RenvoNor.Mobile.ViewModels
+{
+    public class PrincipalViewModel
+    {
+        public PrincipalViewModel()
+        {
+           
+        }
+    }
+}
