@@ -1,0 +1,9 @@
+namespace RenvoNor.Datasource.Interfaces
+{
+    /// <summary>
+    /// Implemented by ArquivoDao; declares no members of its own.
+    /// </summary>
+    public interface IArquivoDao
+    {
+    }
+}

@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using RenvoNor.Core.Bll;
+using RenvoNor.Core.Interfaces;
+using RenvoNor.Datasource.Helpers;
+using RenvoNor.Datasource.Repository.Base;
+using RenvoNor.Datasource.Repository.Entity;
+using Renvonor.Ioc.Injection;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace RenvoNor.Tests
+{
+    /// <summary>
+    /// Each test gets its own home folder and a new database. On Linux, MyDocuments and Personal
+    /// are HOME/Documents, and only when that folder exists.
+    /// </summary>
+    static class Ambiente
+    {
+        public static string Home { get; private set; }
+
+        public static void NovoBanco()
+        {
+            Home = Path.Combine(Path.GetTempPath(), "renvonor-testes", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(Home, "Documents"));
+            Environment.SetEnvironmentVariable("HOME", Home);
+            Injector.Registrar<IPersistenceBase<Arquivo>>(() => new PersistenceBase<Arquivo>());
+            Injector.Registrar<IPersistenceBase<Episodio>>(() => new PersistenceBase<Episodio>());
+            Injector.Registrar<IPersistenceBase<DadosApp>>(() => new PersistenceBase<DadosApp>());
+            Injector.Registrar<IArquivoBll>(() => new ArquivoBll());
+            Injector.Registrar<IEpisodioBll>(() => new EpisodioBll());
+            Injector.Registrar<IDadosAppBll>(() => new DadosAppBll());
+            var db = new DatabaseHelper();
+            db.CreateDatabase();
+            db.CreateTables();
+        }
+
+        /// <summary>
+        /// Waits for work the app starts without awaiting (async void seeds, unawaited deletes).
+        /// </summary>
+        public static async Task Aguardar(Func<Task<bool>> condicao, int segundos = 10)
+        {
+            var limite = DateTime.Now.AddSeconds(segundos);
+            while (!await condicao())
+            {
+                if (DateTime.Now > limite) throw new TimeoutException("condição não atingida");
+                await Task.Delay(50);
+            }
+        }
+    }
+}
