@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using RenvoNor.Core.Api;
 using RenvoNor.Core.Bll;
 using RenvoNor.Core.Interfaces;
 using RenvoNor.Datasource.Helpers;
@@ -32,10 +33,35 @@ namespace RenvoNor.Tests
             Injector.Registrar<IArquivoBll>(() => new ArquivoBll());
             Injector.Registrar<IEpisodioBll>(() => new EpisodioBll());
             Injector.Registrar<IDadosAppBll>(() => new DadosAppBll());
+            Injector.Registrar<IPersistenceBase<Usuario>>(() => new PersistenceBase<Usuario>());
+            Injector.Registrar<IPersistenceBase<MeuVideo>>(() => new PersistenceBase<MeuVideo>());
+            Injector.Registrar<IUsuarioBll>(() => new UsuarioBll());
+            Injector.Registrar<IUsuarioAcessoApiCore>(() => new UsuarioAcessoApiCore());
+            Injector.Registrar<IEpisodioApiCore>(() => new EpisodioApiCore());
+            Injector.Registrar<IEpisodioCompraApiCore>(() => new EpisodioCompraApiCore());
+            Injector.Registrar<IProcessamentoApiCore>(() => new ProcessamentoApiCore());
+            Injector.Registrar<IVideoApiCore>(() => new VideoApiCore());
             var db = new DatabaseHelper();
             db.CreateDatabase();
             db.CreateTables();
         }
+
+        /// <summary>
+        /// The server's replacement, started once on a free loopback port; RENVONOR_API_URL points
+        /// the app at it.
+        /// </summary>
+        public static string Servidor => _servidor.Value;
+
+        static readonly Lazy<string> _servidor = new Lazy<string>(() =>
+        {
+            var escuta = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            escuta.Start();
+            var url = $"http://127.0.0.1:{((System.Net.IPEndPoint)escuta.LocalEndpoint).Port}";
+            escuta.Stop();
+            RenvoNor.Servidor.Servidor.Criar(new[] { "--urls", url, "--Logging:LogLevel:Default=Warning" }).StartAsync().Wait();
+            Environment.SetEnvironmentVariable("RENVONOR_API_URL", url + "/api");
+            return url;
+        });
 
         /// <summary>
         /// Waits for work the app starts without awaiting (async void seeds, unawaited deletes).

@@ -6,7 +6,10 @@ namespace RenvoNor.Datasource.Api
 {
     public static class Endpoints
     {
-        public static string BaseEirpointUrl { get { return "https://api.service.example/api"; } }
+        /// <summary>
+        /// The RENVONOR_API_URL environment variable, when set, points the app at another server.
+        /// </summary>
+        public static string BaseEirpointUrl { get { return Environment.GetEnvironmentVariable("RENVONOR_API_URL") ?? "https://api.service.example/api"; } }
 
         /// <summary>
         /// Builds a new HttpClient on every call. The timeout is in seconds and defaults to 35. The

@@ -16,7 +16,7 @@ namespace RenvoNor.Datasource.Helpers
         public void CreateDatabase() => PlatformDatabase.CreateDatabase(DATABASE_FOLDER, DATABASE_NAME);
 
         /// <summary>
-        /// Each call starts table creation without awaiting it.
+        /// Each call returns once its table exists.
         /// </summary>
         public void CreateTables()
         {

@@ -39,8 +39,8 @@ namespace RenvoNor.Datasource.Repository
 
         public static void CreateTable<T>() where T : class, new()
         {
-            // Starts table creation without waiting for it to finish.
-            SQLiteConnection.CreateTableAsync<T>();
+            // Waits for the table, so queries made right after CreateTables find it.
+            SQLiteConnection.CreateTableAsync<T>().Wait();
         }
 
         public static void Dispose()
