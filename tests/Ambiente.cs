@@ -1,13 +1,8 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
-using RenvoNor.Core.Api;
-using RenvoNor.Core.Bll;
-using RenvoNor.Core.Interfaces;
 using RenvoNor.Datasource.Helpers;
-using RenvoNor.Datasource.Repository.Base;
-using RenvoNor.Datasource.Repository.Entity;
-using Renvonor.Ioc.Injection;
+using RenvoNor.Mobile;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -27,20 +22,7 @@ namespace RenvoNor.Tests
             Home = Path.Combine(Path.GetTempPath(), "renvonor-testes", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(Home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", Home);
-            Injector.Registrar<IPersistenceBase<Arquivo>>(() => new PersistenceBase<Arquivo>());
-            Injector.Registrar<IPersistenceBase<Episodio>>(() => new PersistenceBase<Episodio>());
-            Injector.Registrar<IPersistenceBase<DadosApp>>(() => new PersistenceBase<DadosApp>());
-            Injector.Registrar<IArquivoBll>(() => new ArquivoBll());
-            Injector.Registrar<IEpisodioBll>(() => new EpisodioBll());
-            Injector.Registrar<IDadosAppBll>(() => new DadosAppBll());
-            Injector.Registrar<IPersistenceBase<Usuario>>(() => new PersistenceBase<Usuario>());
-            Injector.Registrar<IPersistenceBase<MeuVideo>>(() => new PersistenceBase<MeuVideo>());
-            Injector.Registrar<IUsuarioBll>(() => new UsuarioBll());
-            Injector.Registrar<IUsuarioAcessoApiCore>(() => new UsuarioAcessoApiCore());
-            Injector.Registrar<IEpisodioApiCore>(() => new EpisodioApiCore());
-            Injector.Registrar<IEpisodioCompraApiCore>(() => new EpisodioCompraApiCore());
-            Injector.Registrar<IProcessamentoApiCore>(() => new ProcessamentoApiCore());
-            Injector.Registrar<IVideoApiCore>(() => new VideoApiCore());
+            App.RegistrarClasses();
             var db = new DatabaseHelper();
             db.CreateDatabase();
             db.CreateTables();

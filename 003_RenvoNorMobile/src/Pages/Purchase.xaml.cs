@@ -6,12 +6,10 @@ using RenvoNor.Core.DTO;
 using RenvoNor.Mobile.Extensoes;
 using RenvoNor.Mobile.ViewModels;
 using Plugin.InAppBilling;
-using Prism.Commands;
 using Xamanimation;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
-using XLabs.Forms.Controls;
 
 namespace RenvoNor.Mobile.Pages
 {

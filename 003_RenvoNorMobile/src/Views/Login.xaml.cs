@@ -1,5 +1,5 @@
 using RenvoNor.Mobile.Extensoes;
-using RenvoNor.Mobile.Helpers.DSHelper;
+using static RenvoNor.Mobile.Helpers.DSHelper;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;

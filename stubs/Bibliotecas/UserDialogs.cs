@@ -1,0 +1,75 @@
+// Stand-in for Acr.UserDialogs: the dialogs the app opens. Nothing is drawn; each message it is
+// asked to show is kept in Messages, and a confirmation is answered with ConfirmAnswer.
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace Acr.UserDialogs
+{
+    public enum MaskType { None, Clear, Black, Gradient }
+
+    public interface IProgressDialog : IDisposable
+    {
+        bool IsShowing { get; }
+    }
+
+    public interface IUserDialogs
+    {
+        IProgressDialog Loading(string title, Action onCancel, string cancelText, bool show, MaskType? maskType);
+        IDisposable Alert(string message, string title, string okText);
+        Task AlertAsync(string message, string title, string okText);
+        Task<bool> ConfirmAsync(string message, string title, string okText, string cancelText);
+    }
+
+    public class UserDialogs : IUserDialogs
+    {
+        public static IUserDialogs Instance { get; set; } = new UserDialogs();
+
+        /// <summary>What the app asked to show, oldest first.</summary>
+        public List<string> Messages { get; } = new List<string>();
+
+        /// <summary>The answer every confirmation gets.</summary>
+        public bool ConfirmAnswer { get; set; } = true;
+
+        /// <summary>Loading dialogs open now.</summary>
+        public int LoadingOpen { get; private set; }
+
+        public static void Init(object activity) { }
+
+        public IProgressDialog Loading(string title, Action onCancel, string cancelText, bool show, MaskType? maskType)
+        {
+            lock (Messages) LoadingOpen++;
+            return new Progress(this);
+        }
+
+        public IDisposable Alert(string message, string title, string okText)
+        {
+            lock (Messages) Messages.Add(message);
+            return new Progress(null);
+        }
+
+        public Task AlertAsync(string message, string title, string okText)
+        {
+            Alert(message, title, okText);
+            return Task.CompletedTask;
+        }
+
+        public Task<bool> ConfirmAsync(string message, string title, string okText, string cancelText)
+        {
+            Alert(message, title, okText);
+            return Task.FromResult(ConfirmAnswer);
+        }
+
+        class Progress : IProgressDialog
+        {
+            UserDialogs _dialogs;
+            public Progress(UserDialogs dialogs) { _dialogs = dialogs; }
+            public bool IsShowing => _dialogs != null;
+            public void Dispose()
+            {
+                if (_dialogs != null) lock (_dialogs.Messages) _dialogs.LoadingOpen--;
+                _dialogs = null;
+            }
+        }
+    }
+}
