@@ -12,7 +12,7 @@ using Plugin.CurrentActivity;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
 using RenvoNor.Datasource;
-using RenvoNor.Ioc;
+using Renvonor.Ioc;
 using Xamarin.Facebook;
 using Xamarin.Facebook.Login;
 using static Android.Provider.Settings;

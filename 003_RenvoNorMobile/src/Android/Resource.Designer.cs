@@ -9,6 +9,23 @@ namespace RenvoNor.Mobile.Android {
 	public partial class Resource {
 		public partial class Styleable {
 			
+			public static int[] ActionBar, ActionBarLayout, ActionMenuItemView, ActionMode,
+				ActivityChooserView, AlertDialog, AppBarLayout, AppBarLayoutStates,
+				AppBarLayout_Layout, AppCompatImageView, AppCompatSeekBar, AppCompatTextHelper,
+				AppCompatTextView, AppCompatTheme, BottomNavigationView,
+				BottomSheetBehavior_Layout, ButtonBarLayout, CardView, CollapsingToolbarLayout,
+				CollapsingToolbarLayout_Layout, ColorStateListItem, CompoundButton,
+				CoordinatorLayout, CoordinatorLayout_Layout, DesignTheme, DrawerArrowToggle,
+				FloatingActionButton, FloatingActionButton_Behavior_Layout, FontFamily,
+				FontFamilyFont, ForegroundLinearLayout, LinearLayoutCompat,
+				LinearLayoutCompat_Layout, ListPopupWindow, MediaRouteButton, MenuGroup, MenuItem,
+				MenuView, NavigationView, PopupWindow, PopupWindowBackgroundState, ProgressWheel,
+				RecycleListView, RecyclerView, ScrimInsetsFrameLayout,
+				ScrollingViewBehavior_Layout, SearchView, SnackbarLayout, Spinner, SwitchCompat,
+				TabItem, TabLayout, TextAppearance, TextInputLayout, Toolbar, View,
+				ViewBackgroundHelper, ViewStubCompat, com_facebook_like_view,
+				com_facebook_login_view, com_facebook_profile_picture_view;
+			
 			static Styleable() {
 				ActionBar = new int[] { 2130772015, 2130772017, 2130772018, 2130772019, 2130772020, 2130772021, 2130772022, 2130772023, 2130772024, 2130772025, 2130772026, 2130772027, 2130772028, 2130772029, 2130772030, 2130772031, 2130772032, 2130772033, 2130772034, 2130772035, 2130772036, 2130772037, 2130772038, 2130772039, 2130772040, 2130772041, 2130772042, 2130772043, 2130772113 };
 				ActionBarLayout = new int[] { 16842931 };
@@ -76,6 +93,13 @@ namespace RenvoNor.Mobile.Android {
 			
 			private Styleable() {
 			}
+		}
+		
+		public partial class Layout {
+			
+			public const int Tabbar = 2130968576;
+			
+			public const int Toolbar = 2130968577;
 		}
 	}
 }

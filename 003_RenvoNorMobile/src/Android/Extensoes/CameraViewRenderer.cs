@@ -14,6 +14,7 @@ using VideoView = Android.Widget.VideoView;
 using View = Xamarin.Forms.View;
 using RelativeLayout = Android.Widget.RelativeLayout;
 
+[assembly: ExportRenderer(typeof(CameraViewControl), typeof(RenvoNor.Mobile.Android.Extensoes.CameraViewRenderer))]
 namespace RenvoNor.Mobile.Android.Extensoes
 {
     /// <summary>

@@ -2,20 +2,56 @@ using System;
 using System.Runtime.CompilerServices;
 using Android.Support.V4.View;
 using Java.Lang;
-using Android.Animation;
 using Android.Content;
-using Android.Support.V4.Widget;
-using Android.Util;
 using Android.Views;
-using Android.Views.Animations;
 using Android.Widget;
 using RenvoNor.Mobile.Extensoes;
 using RenvoNor.Mobile.Android.Extensoes;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(CarouselViewControl), typeof(CarouselViewRenderer))]
 namespace RenvoNor.Mobile.Android.Extensoes
 {
+    /// <summary>
+    /// Renderer for CarouselViewControl: a ViewPager whose pages CarouselViewAdapter creates from
+    /// the control's items. The control's UpdateItems rebuilds them.
+    /// </summary>
+    public class CarouselViewRenderer : ViewRenderer<CarouselViewControl, ViewPager>
+    {
+        protected override void OnElementChanged(ElementChangedEventArgs<CarouselViewControl> e)
+        {
+            base.OnElementChanged(e);
+
+            if (e.NewElement == null)
+                return;
+
+            var adapter = new CarouselViewAdapter { Element = e.NewElement };
+            var viewPager = new ViewPager(Context) { Adapter = adapter };
+            viewPager.SetPageTransformer(false, new CarouselEffectTransformer(Context));
+            SetNativeControl(viewPager);
+            e.NewElement.UpdateItems = adapter.NotifyDataSetChanged;
+        }
+    }
+
+    /// <summary>
+    /// One page of the carousel: holds the ViewCell whose Forms view is the card.
+    /// </summary>
+    internal class ViewCellContainer : ViewGroup
+    {
+        public ViewCell ViewCell { get; }
+
+        public ViewCellContainer(Context context, ViewGroup parent, ViewCell viewCell) : base(context)
+        {
+            ViewCell = viewCell;
+        }
+
+        protected override void OnLayout(bool changed, int l, int t, int r, int b)
+        {
+            ViewCell.View.Layout(new Rectangle(0, 0, Context.FromPixels(r - l), Context.FromPixels(b - t)));
+        }
+    }
+
     /// <summary>
     /// Pager adapter over CarouselViewControl.ItemsSource. Each page is a Forms ViewCell inside a
     /// ViewCellContainer.

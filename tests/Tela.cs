@@ -1,0 +1,101 @@
+using System;
+using System.Linq;
+using System.Threading;
+using Acr.UserDialogs;
+using Android.App;
+using Android.OS;
+using Plugin.InAppBilling;
+using Plugin.Permissions;
+using RenvoNor.Mobile;
+using RenvoNor.Mobile.Android;
+using RenvoNor.Mobile.Pages;
+using RenvoNor.Mobile.Utils;
+using RenvoNor.Mobile.ViewModels;
+using Xamarin.Facebook.Login;
+using Xamarin.Forms;
+using XLabs.Platform.Device;
+using XLabs.Platform.Services;
+
+namespace RenvoNor.Tests
+{
+    /// <summary>
+    /// Drives the app as a user would, on the Android stand-in's main thread.
+    /// </summary>
+    static class Tela
+    {
+        public static UserDialogs Dialogos => (UserDialogs)UserDialogs.Instance;
+
+        public static AndroidNetwork Rede => (AndroidNetwork)AndroidDevice.CurrentDevice.Network;
+
+        public static Principal Principal => (Principal)Application.Current.MainPage;
+
+        /// <summary>
+        /// A new installation: new storage, a new process's static state, and a device that is
+        /// online and answers as the stand-ins do by default.
+        /// </summary>
+        public static void NovaInstalacao()
+        {
+            Ambiente.NovoBanco();
+            global::Android.OS.Environment.ExternalStoragePath = null;
+            typeof(ContextoRenvonor).GetProperty(nameof(ContextoRenvonor.UsuarioLogado)).SetValue(null, null);
+            typeof(App).GetField("onSleep", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            typeof(App).GetField("onResume", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            EpisodioVM.IsLoginAnonimo = false;
+            lock (Dialogos.Messages) Dialogos.Messages.Clear();
+            Dialogos.ConfirmAnswer = true;
+            CrossInAppBilling.Current.Products.Clear();
+            CrossInAppBilling.Current.Purchases.Clear();
+            CrossInAppBilling.Current.PaidProducts.Clear();
+            CrossPermissions.Current.Answers.Clear();
+            LoginManager.Instance.Account = null;
+            Rede.Status = NetworkStatus.ReachableViaWiFiNetwork;
+        }
+
+        /// <summary>Launches MainActivity as Android does and waits for the start to settle.</summary>
+        public static MainActivity Iniciar()
+        {
+            var activity = Instrumentation.StartActivitySync<MainActivity>();
+            Ocioso();
+            return activity;
+        }
+
+        public static void Ocioso() => Instrumentation.WaitForIdleSync(TimeSpan.FromSeconds(20));
+
+        public static T Achar<T>(Element raiz, params string[] nomes) where T : Element
+        {
+            var elemento = raiz;
+            foreach (var nome in nomes)
+                elemento = elemento.FindByName<Element>(nome) ?? throw new InvalidOperationException($"{nome} não encontrado");
+            return (T)elemento;
+        }
+
+        public static void NaTela(Action acao)
+        {
+            Instrumentation.RunOnMainSync(acao);
+            Ocioso();
+        }
+
+        public static void Tocar(View view, TapGestureRecognizer toque = null) =>
+            NaTela(() => (toque ?? view.GestureRecognizers.OfType<TapGestureRecognizer>().First()).SendTapped(view));
+
+        public static void Clicar(Button botao) => NaTela(() => ((IButtonController)botao).SendClicked());
+
+        public static void Digitar(Entry campo, string texto) => NaTela(() => campo.Text = texto);
+
+        public static string[] Mensagens
+        {
+            get { lock (Dialogos.Messages) return Dialogos.Messages.ToArray(); }
+        }
+
+        /// <summary>Waits for a condition of the screen, checked on the main thread.</summary>
+        public static void Esperar(Func<bool> condicao, int segundos = 20)
+        {
+            var limite = DateTime.Now.AddSeconds(segundos);
+            while (!Looper.MainLooper.Run(condicao))
+            {
+                if (DateTime.Now > limite) throw new TimeoutException("a tela não chegou ao estado esperado");
+                Thread.Sleep(50);
+            }
+        }
+    }
+}
