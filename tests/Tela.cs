@@ -4,6 +4,7 @@ using System.Threading;
 using Acr.UserDialogs;
 using Android.App;
 using Android.OS;
+using ViewGroup = Android.Views.ViewGroup;
 using Plugin.InAppBilling;
 using Plugin.Permissions;
 using RenvoNor.Mobile;
@@ -12,7 +13,9 @@ using RenvoNor.Mobile.Pages;
 using RenvoNor.Mobile.Utils;
 using RenvoNor.Mobile.ViewModels;
 using Xamarin.Facebook.Login;
+using RenvoNor.Mobile.Extensoes;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using XLabs.Platform.Device;
 using XLabs.Platform.Services;
 
@@ -49,7 +52,31 @@ namespace RenvoNor.Tests
             CrossPermissions.Current.Answers.Clear();
             LoginManager.Instance.Account = null;
             Rede.Status = NetworkStatus.ReachableViaWiFiNetwork;
+            global::Android.Widget.VideoView.Duration = TimeSpan.FromMilliseconds(300);
         }
+
+        /// <summary>
+        /// An account on the server's replacement, stored on this device as signed in.
+        /// </summary>
+        public static Datasource.Repository.Entity.Usuario UsuarioGuardado()
+        {
+            _ = Ambiente.Servidor;
+            return Renvonor.Ioc.Injection.Injector.Resolver<Core.Interfaces.IUsuarioBll>()
+                .Criar(new Core.DTO.LoginUsuarioDTO { Email = $"{Guid.NewGuid():N}@teste.com", Senha = "1234" }).Result;
+        }
+
+        /// <summary>The carousel's cards, as its Android adapter created them.</summary>
+        public static View[] Cartoes()
+        {
+            var carrossel = Achar<CarouselViewControl>(Principal, "vEpisodios", "carrosel");
+            var pager = (ViewGroup)((ViewGroup)Platform.GetRenderer(carrossel).View).GetChildAt(0);
+            return Enumerable.Range(0, pager.ChildCount)
+                .Select(i => pager.GetChildAt(i))
+                .Select(c => ((ViewCell)c.GetType().GetProperty("ViewCell").GetValue(c)).View)
+                .ToArray();
+        }
+
+        public static Page PaginaNoTopo(MainActivity activity) => Looper.MainLooper.Run(() => activity.Platform.CurrentPage);
 
         /// <summary>Launches MainActivity as Android does and waits for the start to settle.</summary>
         public static MainActivity Iniciar()
@@ -69,14 +96,18 @@ namespace RenvoNor.Tests
             return (T)elemento;
         }
 
-        public static void NaTela(Action acao)
+        /// <summary>
+        /// Runs a user's action on the main thread and, unless told not to (the action leaves
+        /// something open, such as the player), waits for what it started to finish.
+        /// </summary>
+        public static void NaTela(Action acao, bool aguardar = true)
         {
             Instrumentation.RunOnMainSync(acao);
-            Ocioso();
+            if (aguardar) Ocioso();
         }
 
-        public static void Tocar(View view, TapGestureRecognizer toque = null) =>
-            NaTela(() => (toque ?? view.GestureRecognizers.OfType<TapGestureRecognizer>().First()).SendTapped(view));
+        public static void Tocar(View view, TapGestureRecognizer toque = null, bool aguardar = true) =>
+            NaTela(() => (toque ?? view.GestureRecognizers.OfType<TapGestureRecognizer>().First()).SendTapped(view), aguardar);
 
         public static void Clicar(Button botao) => NaTela(() => ((IButtonController)botao).SendClicked());
 

@@ -58,6 +58,8 @@ namespace Org.Json
 
         public JSONObject Put(string name, string value) { _valores[name] = new Java.Lang.String(value); return this; }
 
+        public string OptString(string name) => _valores.TryGetValue(name, out var valor) ? valor.ToString() : "";
+
         public Java.Lang.Object Get(string name) =>
             _valores.TryGetValue(name, out var valor) ? valor : throw new JSONException($"No value for {name}");
     }

@@ -62,6 +62,19 @@ namespace Xamarin.Forms
             protected override void DisableTimer() => _timer?.Dispose();
         }
 
+        /// <summary>The app's own files, in the cache folder.</summary>
+        class AndroidStorage : IIsolatedStorageFile
+        {
+            static string Caminho(string path) => Path.Combine(Forms.Context.CacheDir.AbsolutePath, path);
+            public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Caminho(path)));
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Caminho(path)));
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Caminho(path)));
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult<DateTimeOffset>(File.GetLastWriteTimeUtc(Caminho(path)));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.None);
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+                Task.FromResult<Stream>(new FileStream(Caminho(path), mode, access, share));
+        }
+
         class AndroidPlatformServices : IPlatformServices
         {
             public bool IsInvokeRequired => !Looper.MainLooper.IsCurrentThread;
@@ -94,7 +107,7 @@ namespace Xamarin.Forms
             public Color GetNamedColor(string name) => Color.Default;
             public async Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) =>
                 await new HttpClient().GetStreamAsync(uri);
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+            public IIsolatedStorageFile GetUserStoreForApplication() => new AndroidStorage();
             public void OpenUriAction(Uri uri) => Forms.Context.StartActivity(new Intent(uri.ToString()));
 
             public void StartTimer(TimeSpan interval, Func<bool> callback)

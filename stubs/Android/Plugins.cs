@@ -88,7 +88,7 @@ namespace Xamarin.Facebook
         public void ExecuteAsync() => Looper.MainLooper.Post(() =>
         {
             var json = new JSONObject().Put("id", _token.UserId).Put("name", _token.Account.Name);
-            if (_token.Account.Email != null) json.Put("email", _token.Account.Email);
+            if (_token.Account.Email != null && Array.IndexOf(_token.Account.Permissions, "email") >= 0) json.Put("email", _token.Account.Email);
             _callback.OnCompleted(json, new GraphResponse(json));
         });
     }

@@ -187,7 +187,9 @@ namespace RenvoNor.Mobile.Android
         public void OnCompleted(JSONObject @object, GraphResponse response)
         {
             FacebookLoginDTO.Nome = response.JSONObject.Get("name").ToString();
-            FacebookLoginDTO.Email = response.JSONObject.Get("email").ToString();
+            // Without the e-mail permission there is no "email": OptString gives "" and the login
+            // shows its message instead of failing here.
+            FacebookLoginDTO.Email = response.JSONObject.OptString("email");
 
             FacebookCallback(FacebookLoginDTO);
         }
