@@ -32,13 +32,30 @@ namespace RenvoNor.Tests
 
         public static Principal Principal => (Principal)Application.Current.MainPage;
 
+        public static View Entrada => Achar<View>(Principal, "vEntrada");
+
+        public static ContentView Login => Achar<ContentView>(Principal, "vEntrada", "vLogin");
+
+        public static ContentView DadosFilhos => Achar<ContentView>(Principal, "vEntrada", "vDadosFilhos");
+
+        /// <summary>The view of this type, among root's, whose condition holds.</summary>
+        public static T Buscar<T>(Element raiz, Func<T, bool> condicao) where T : Element =>
+            Looper.MainLooper.Run(() => ((IElementController)raiz).Descendants().OfType<T>().First(condicao));
+
         /// <summary>
         /// A new installation: new storage, a new process's static state, and a device that is
         /// online and answers as the stand-ins do by default.
         /// </summary>
         public static void NovaInstalacao()
         {
+            _ = Ambiente.Servidor;
             Ambiente.NovoBanco();
+            NovoProcesso();
+        }
+
+        /// <summary>The app's process starts again: its static state is gone, its storage stays.</summary>
+        public static void NovoProcesso()
+        {
             global::Android.OS.Environment.ExternalStoragePath = null;
             typeof(ContextoRenvonor).GetProperty(nameof(ContextoRenvonor.UsuarioLogado)).SetValue(null, null);
             typeof(App).GetField("onSleep", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
@@ -60,7 +77,6 @@ namespace RenvoNor.Tests
         /// </summary>
         public static Datasource.Repository.Entity.Usuario UsuarioGuardado()
         {
-            _ = Ambiente.Servidor;
             return Renvonor.Ioc.Injection.Injector.Resolver<Core.Interfaces.IUsuarioBll>()
                 .Criar(new Core.DTO.LoginUsuarioDTO { Email = $"{Guid.NewGuid():N}@teste.com", Senha = "1234" }).Result;
         }

@@ -465,17 +465,16 @@ namespace Android.Widget
 
         public void SetVideoURI(Android.Net.Uri uri) => VideoPath = uri.ToString();
 
-        public async void Start()
+        public void Start()
         {
             var reproducao = Interlocked.Increment(ref _reproducao);
             IsPlaying = true;
-            await Task.Delay(Duration);
-            Looper.MainLooper.Post(() =>
+            Task.Delay(Duration).ContinueWith(_ => Looper.MainLooper.Post(() =>
             {
                 if (!IsPlaying || reproducao != _reproducao) return;
                 IsPlaying = false;
                 Completion?.Invoke(this, EventArgs.Empty);
-            });
+            }));
         }
 
         public void StopPlayback() => IsPlaying = false;

@@ -267,6 +267,7 @@ namespace RenvoNor.Mobile.Pages
                 AbsoluteLayout.SetLayoutBounds(vEntrada, new Rectangle(0.5, 0.6, 0.5, 0.5));
             }
             vEntrada.IsVisible = true;
+            vEntrada.LoginObrigatorio = obrigatorio;
             
             // The carousel stays disabled while the login panel is open and is enabled again by
             // OcultarLogin.

@@ -53,9 +53,9 @@ namespace RenvoNor.Mobile.Views
         protected async void FacebookLogin(LoginUsuarioDTO dto)
         {
 
-            // Checked before the cancel flag, so a cancelled login with no e-mail shows the
-            // e-mail-permission message, not the generic one.
-            if (string.IsNullOrEmpty(dto.Email))
+            // A cancelled login, which has no e-mail either, gets the message below; a login that
+            // came back without the e-mail asks for that permission.
+            if (!dto.Cancelado && string.IsNullOrEmpty(dto.Email))
             {
                 await DialogService.Instance.ShowMessageBox("Você deve permitir acesso ao seu e-mail, tente novamente.", "Atenção");
                 return;
