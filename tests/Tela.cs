@@ -94,6 +94,24 @@ namespace RenvoNor.Tests
 
         public static Page PaginaNoTopo(MainActivity activity) => Looper.MainLooper.Run(() => activity.Platform.CurrentPage);
 
+        public static View Cartao(int numero) => Cartoes().First(c => ((EpisodioVM)c.BindingContext).Numero == numero);
+
+        /// <summary>Taps the card's recognizer of that name on the view that holds it.</summary>
+        public static void TocarNoCartao(int numero, string toque, bool aguardar = true)
+        {
+            var reconhecedor = Achar<TapGestureRecognizer>(Cartao(numero), toque);
+            Tocar((View)reconhecedor.Parent, reconhecedor, aguardar);
+        }
+
+        /// <summary>What the video view of the player on top is playing, or null.</summary>
+        public static string VideoTocando(MainActivity activity) => Looper.MainLooper.Run(() =>
+        {
+            var player = activity.Platform.CurrentPage as Player;
+            var controle = player == null ? null : ((IElementController)player).Descendants().OfType<VideoViewControl>().First();
+            var video = controle == null ? null : (global::Android.Widget.VideoView)((ViewGroup)Platform.GetRenderer(controle).View).GetChildAt(0);
+            return video?.IsPlaying == true ? video.VideoPath : null;
+        });
+
         /// <summary>Launches MainActivity as Android does and waits for the start to settle.</summary>
         public static MainActivity Iniciar()
         {

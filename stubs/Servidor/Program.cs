@@ -1,7 +1,8 @@
 // Stand-in for the app's REST server (the host behind Endpoints.BaseEirpointUrl, which can't be
 // had here). It answers the routes of the Datasource Refit interfaces under /api in the shapes
 // that 001_RenvoNorCore/src/Api reads, and keeps users, tokens, purchases and uploaded videos in
-// memory. Episodes come from episodios.json; their media are placeholders served from /midia.
+// memory. Episodes and their media URLs come from episodios.json; the media are placeholders
+// served from /midia.
 // Start: dotnet run --project stubs/Servidor -- --urls http://127.0.0.1:5080
 using System;
 using System.Collections.Generic;
@@ -144,21 +145,29 @@ namespace RenvoNor.Servidor
         };
     }
 
+    /// <summary>An episode of the data file; its media URLs are this server's paths, absent where the episode has none yet.</summary>
     public class EpisodioDados
     {
         public int Numero { get; set; }
         public string Nome { get; set; }
         public bool Ativo { get; set; }
         public DateTime DataDisponibilidade { get; set; }
+        public string UrlImagem { get; set; }
+        public string UrlImagemAtividade { get; set; }
+        public string UrlVideo { get; set; }
+        public string UrlClipe { get; set; }
+        public string UrlImagemClipe { get; set; }
+
+        static string Absoluta(string b, string url) => url == null ? null : b + url;
 
         public object Dto(string b) => new
         {
             Numero, Nome,
-            UrlImagem = $"{b}/midia/{Numero}/imagem.png",
-            UrlImagemAtividade = $"{b}/midia/{Numero}/atividade.mp4",
-            UrlVideo = $"{b}/midia/{Numero}/video.mp4",
-            UrlClipe = $"{b}/midia/{Numero}/clipe.mp4",
-            UrlImagemClipe = $"{b}/midia/{Numero}/imagem_clipe.png"
+            UrlImagem = Absoluta(b, UrlImagem),
+            UrlImagemAtividade = Absoluta(b, UrlImagemAtividade),
+            UrlVideo = Absoluta(b, UrlVideo),
+            UrlClipe = Absoluta(b, UrlClipe),
+            UrlImagemClipe = Absoluta(b, UrlImagemClipe)
         };
     }
 
