@@ -92,6 +92,10 @@ namespace RenvoNor.Tests
                 .ToArray();
         }
 
+        public static StackLayout FaixaMeusVideos => Achar<StackLayout>(Principal, "vMeusVideos", "slMeusVideos");
+
+        public static ContentView AcoesMeuVideo => Achar<ContentView>(Principal, "vAcoesMeusVideos");
+
         public static Page PaginaNoTopo(MainActivity activity) => Looper.MainLooper.Run(() => activity.Platform.CurrentPage);
 
         public static View Cartao(int numero) => Cartoes().First(c => ((EpisodioVM)c.BindingContext).Numero == numero);

@@ -36,11 +36,13 @@ namespace RenvoNor.Mobile.Android.Extensoes
         public void Compartilhar(string urlVideo)
         {
             // Copies the video to the root of external storage under the same name, overwriting
-            // any file there; the share intent points at this copy.
+            // any file there; the share intent points at this copy. My videos are kept in that
+            // root already (Pasta.MeusVideos), and a file is not copied onto itself.
             string path = global::Android.OS.Environment.ExternalStorageDirectory.AbsolutePath;
 
             path = System.IO.Path.Combine(path, System.IO.Path.GetFileName(urlVideo));
-            System.IO.File.Copy(urlVideo, path, true);
+            if (path != urlVideo)
+                System.IO.File.Copy(urlVideo, path, true);
 
             var filepath = new Java.IO.File(path);
 
