@@ -99,5 +99,22 @@ namespace RenvoNor.Tests
             Assert.Equal(TipoRelacaoArquivo.VideoEpisodio, arquivo.TipoRelacao);
             Assert.EndsWith("/midia/3/video.mp4", arquivo.Url);
         }
+    
+        [Fact]
+        public async Task ChamadasDoCore_ListaGeraUrlESalvaUsuario()
+        {
+            _ = Ambiente.Servidor;
+            Ambiente.NovoBanco();
+            var usuario = await Injector.Resolver<IUsuarioBll>().Criar(new LoginUsuarioDTO { Email = NovoEmail(), Senha = "1234" });
+            var episodios = Injector.Resolver<IEpisodioApiCore>();
+
+            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, (await episodios.ListarEpisodiosApi()).Select(e => e.Numero));
+            Assert.EndsWith("/midia/3/video.mp4", await episodios.ObterUrlEpisodio("3-2", usuario.Token));
+            Assert.Null(await episodios.ObterUrlEpisodio("3-2", "desconhecido"));
+
+            usuario.IdadeFilhos = "4,8";
+            await Injector.Resolver<IUsuarioAcessoApiCore>().SalvarUsuario(usuario);
+            Assert.Equal("4,8", (await Injector.Resolver<IUsuarioAcessoApiCore>().Login(usuario)).IdadeFilhos);
+        }
     }
 }

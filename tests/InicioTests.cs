@@ -102,5 +102,30 @@ namespace RenvoNor.Tests
             Instrumentation.SendBackKey(activity);
             Tela.Esperar(() => Tela.PaginaNoTopo(activity) is Principal);
         }
+    
+        [Fact]
+        public async Task DormirEVoltar_ParaAMusicaERecarregaMeusVideos()
+        {
+            Tela.NovaInstalacao();
+            var usuario = Tela.UsuarioGuardado();
+            var activity = Tela.Iniciar();
+            Tela.Esperar(() => Tela.Cartoes().Length == 4);
+            var carrossel = Tela.Achar<RenvoNor.Mobile.Extensoes.CarouselViewControl>(Tela.Principal, "vEpisodios", "carrosel");
+            var episodios = carrossel.ItemsSource;
+
+            Instrumentation.CallActivityOnPause(activity);
+            Assert.False(CrossSimpleAudioPlayer.Current.IsPlaying);
+            Tela.NaTela(async () => await Tela.Principal.LoadPurchaseEpisodes());
+            Assert.Same(episodios, carrossel.ItemsSource);
+
+            var arquivo = Path.Combine(Ambiente.Home, "novo.mp4");
+            File.WriteAllText(arquivo, "video");
+            await Injector.Resolver<IPersistenceBase<MeuVideo>>().Insert(new MeuVideo { TokenUsuario = usuario.Token, Situacao = 1, EndVideoLocal = arquivo, EndMiniaturaLocal = arquivo });
+            Assert.Empty(Tela.FaixaMeusVideos.Children);
+
+            Instrumentation.CallActivityOnResume(activity);
+            Assert.True(CrossSimpleAudioPlayer.Current.IsPlaying);
+            Tela.Esperar(() => Tela.FaixaMeusVideos.Children.Count == 1);
+        }
     }
 }
