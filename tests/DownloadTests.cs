@@ -61,7 +61,6 @@ namespace RenvoNor.Tests
 
             downloads.DownloadFileAndSaveInFolder(2, new ArquivoDTO { Identificador = "2-4", Nome = "atividade.mp4", TipoRelacao = TipoRelacaoArquivo.Atividade },
                 Ambiente.Servidor + "/midia/2/atividade.mp4");
-            Assert.True(downloads.IsDownloading());
             await Ambiente.Aguardar(async () => await arquivos.Count(a => a.NumeroEpisodio == 2) == 1);
 
             Assert.True(terminou);

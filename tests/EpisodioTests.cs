@@ -66,6 +66,7 @@ namespace RenvoNor.Tests
             Tela.Esperar(() => Tela.Cartoes().Length == 4);
 
             // The video plays and the player closes at its end.
+            global::Android.Widget.VideoView.Duration = TimeSpan.FromSeconds(3);
             Tela.TocarNoCartao(1, "tapPlay", aguardar: false);
             Tela.Esperar(() => Tela.VideoTocando(activity)?.EndsWith("/midia/1/video.mp4") == true);
             Tela.Esperar(() => Tela.PaginaNoTopo(activity) is Principal);

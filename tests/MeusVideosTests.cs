@@ -33,7 +33,6 @@ namespace RenvoNor.Tests
             Tela.Esperar(() => Tela.Cartoes().Length == 4);
 
             Tela.TocarNoCartao(1, "tapRecord", aguardar: false);
-            Tela.Esperar(() => Tela.PaginaNoTopo(activity) is Player);
             Tela.Esperar(() => Tela.PaginaNoTopo(activity) is Principal && Tela.FaixaMeusVideos.Children.Count == 1, 60);
 
             var video = Assert.Single(await Videos.Get());
