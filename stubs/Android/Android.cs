@@ -99,7 +99,6 @@ namespace Android.OS
     {
         readonly Dictionary<string, string> _valores = new Dictionary<string, string>();
         public void PutString(string key, string value) => _valores[key] = value;
-        public string GetString(string key) => _valores.TryGetValue(key, out var v) ? v : null;
     }
 
     public static class Environment
@@ -494,12 +493,10 @@ namespace Android.Hardware
 
         public static Camera Open(int cameraId) => new Camera();
 
-        public bool Previewing { get; private set; }
-
-        public void StartPreview() => Previewing = true;
-        public void StopPreview() => Previewing = false;
+        public void StartPreview() { }
+        public void StopPreview() { }
         public void SetPreviewDisplay(ISurfaceHolder holder) { }
-        public void Release() => Previewing = false;
+        public void Release() { }
         public void Unlock() { }
 
         public Parameters GetParameters() => new Parameters();

@@ -10,7 +10,6 @@ namespace Acr.UserDialogs
 
     public interface IProgressDialog : IDisposable
     {
-        bool IsShowing { get; }
     }
 
     public interface IUserDialogs
@@ -31,21 +30,14 @@ namespace Acr.UserDialogs
         /// <summary>The answer every confirmation gets.</summary>
         public bool ConfirmAnswer { get; set; } = true;
 
-        /// <summary>Loading dialogs open now.</summary>
-        public int LoadingOpen { get; private set; }
-
         public static void Init(object activity) { }
 
-        public IProgressDialog Loading(string title, Action onCancel, string cancelText, bool show, MaskType? maskType)
-        {
-            lock (Messages) LoadingOpen++;
-            return new Progress(this);
-        }
+        public IProgressDialog Loading(string title, Action onCancel, string cancelText, bool show, MaskType? maskType) => new Progress();
 
         public IDisposable Alert(string message, string title, string okText)
         {
             lock (Messages) Messages.Add(message);
-            return new Progress(null);
+            return new Progress();
         }
 
         public Task AlertAsync(string message, string title, string okText)
@@ -62,14 +54,7 @@ namespace Acr.UserDialogs
 
         class Progress : IProgressDialog
         {
-            UserDialogs _dialogs;
-            public Progress(UserDialogs dialogs) { _dialogs = dialogs; }
-            public bool IsShowing => _dialogs != null;
-            public void Dispose()
-            {
-                if (_dialogs != null) lock (_dialogs.Messages) _dialogs.LoadingOpen--;
-                _dialogs = null;
-            }
+            public void Dispose() { }
         }
     }
 }
