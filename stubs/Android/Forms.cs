@@ -2,7 +2,8 @@
 // Device.PlatformServices it installs, FormsAppCompatActivity (LoadApplication shows the main
 // page with its appearing; pause, resume and back reach the app), ViewRenderer, and renderer
 // creation for the views whose renderer is registered with ExportRenderer, when a page is shown
-// or pushed. Nothing is drawn: pages are laid out on a 960x540 screen (1920x1080 pixels).
+// or pushed. Nothing is drawn: pages are laid out on the screen Device.Info gives (1920x1080
+// pixels at scale 2).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -50,7 +51,7 @@ namespace Xamarin.Forms
         class AndroidDeviceInfo : DeviceInfo
         {
             public override Size PixelScreenSize => new Size(1920, 1080);
-            public override Size ScaledScreenSize => new Size(960, 540);
+            public override Size ScaledScreenSize => new Size(PixelScreenSize.Width / ScalingFactor, PixelScreenSize.Height / ScalingFactor);
             public override double ScalingFactor => 2;
         }
 
@@ -186,11 +187,9 @@ namespace Xamarin.Forms.Platform.Android
 
     public static class ContextExtensions
     {
-        const double Densidade = 2;
+        public static float ToPixels(this Context self, double dp) => (float)(dp * Device.Info.ScalingFactor);
 
-        public static float ToPixels(this Context self, double dp) => (float)(dp * Densidade);
-
-        public static double FromPixels(this Context self, double pixels) => pixels / Densidade;
+        public static double FromPixels(this Context self, double pixels) => pixels / Device.Info.ScalingFactor;
     }
 
     /// <summary>
@@ -221,7 +220,7 @@ namespace Xamarin.Forms.Platform.Android
 
         static void Preparar(Page page)
         {
-            page.Layout(new Rectangle(0, 0, 960, 540));
+            page.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
             foreach (var elemento in new Element[] { page }.Concat(((IElementController)page).Descendants()).OfType<VisualElement>())
             {
                 var tipo = Registrar.Registered.GetHandlerType(elemento.GetType());

@@ -66,10 +66,10 @@ namespace RenvoNor.Servidor
                 await arquivo.CopyToAsync(conteudo);
                 return Ok(dados.Enviar(conteudo.ToArray(), token, episodio, resolucao, tempoVideo).Dto(Base(r)));
             });
-            api.MapGet("/processamento/v1/processar/{chave}", (string chave, HttpRequest r) =>
-                dados.Avancar(chave) is VideoEnviado v ? Ok(v.Dto(Base(r))) : Falha("Vídeo não encontrado"));
-            api.MapGet("/processamento/v1/verificar/{chave}", (string chave, HttpRequest r) =>
-                dados.Avancar(chave) is VideoEnviado v ? Ok(v.Dto(Base(r))) : Falha("Vídeo não encontrado"));
+            Func<string, HttpRequest, IResult> avancar = (chave, r) =>
+                dados.Avancar(chave) is VideoEnviado v ? Ok(v.Dto(Base(r))) : Falha("Vídeo não encontrado");
+            api.MapGet("/processamento/v1/processar/{chave}", avancar);
+            api.MapGet("/processamento/v1/verificar/{chave}", avancar);
 
             // video
             api.MapGet("/video/excluir/{chave}", (string chave) => dados.Excluir(chave) ? Ok(null) : Falha("Vídeo não encontrado"));

@@ -53,9 +53,10 @@ namespace RenvoNor.Mobile.Pages
         /// </summary>
         public static async Task Show(Episodio episodio, bool gravar, string video, bool midiaEpisodio = true, bool assetsEpisodio = true)
         {
-            if (midiaEpisodio && assetsEpisodio && video.StartsWith("assets://", StringComparison.InvariantCultureIgnoreCase))
+            var asset = DSHelper.Utils.GetFullPathAssets(video);
+            if (midiaEpisodio && assetsEpisodio && asset != video)
             {
-                video = DSHelper.FileWrapper.GetFileFromAssets(Pasta.Temporaria, DSHelper.Utils.GetFullPathAssets(video));
+                video = DSHelper.FileWrapper.GetFileFromAssets(Pasta.Temporaria, asset);
             }
 
             var player = new Player(episodio, gravar, video);
