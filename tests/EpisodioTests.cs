@@ -192,6 +192,13 @@ namespace RenvoNor.Tests
             Tela.Tocar(pais);
             var pagina = Assert.IsType<RenvoNor.Mobile.Pages.WebView>(Tela.PaginaNoTopo(activity));
             Assert.Equal(Environment.GetEnvironmentVariable("RENVONOR_API_URL") + "/comum/redir/pais?token=" + usuario.Token, pagina.Url);
+
+            using (var cliente = new System.Net.Http.HttpClient())
+            {
+                Assert.Contains(usuario.Email, cliente.GetStringAsync(pagina.Url).Result);
+                var desconhecido = cliente.GetAsync(pagina.Url.Replace(usuario.Token, "desconhecido")).Result;
+                Assert.Equal(System.Net.HttpStatusCode.Unauthorized, desconhecido.StatusCode);
+            }
         }
     }
 }

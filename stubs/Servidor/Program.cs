@@ -76,6 +76,12 @@ namespace RenvoNor.Servidor
             api.MapGet("/video/recuperarVideoArquivo/{numero:int}", (int numero, HttpRequest r) =>
                 dados.Episodio(numero) != null ? Ok(Midia.Arquivo(Base(r), numero, "video.mp4", 2)) : Falha("Episódio não encontrado"));
 
+            // comum: the parents' area page that Principal.btnPais_Clicked opens in its WebView
+            api.MapGet("/comum/redir/pais", (HttpRequest r) =>
+                dados.PorToken(r.Query["token"]) is Conta c
+                    ? Results.Content(AreaDosPais(c, dados.Comprados(c.Codigo)), "text/html; charset=utf-8")
+                    : Results.Text("Token inválido ou ausente", statusCode: 401));
+
             // media the answers point at
             app.MapGet("/midia/{numero:int}/{arquivo}", (int numero, string arquivo) =>
                 dados.Episodio(numero) != null ? Results.File(Midia.Conteudo(arquivo), "application/octet-stream", arquivo) : Results.NotFound());
@@ -87,6 +93,15 @@ namespace RenvoNor.Servidor
         }
 
         public const int Processando = 0, Concluido = 1;
+
+        static string AreaDosPais(Conta c, List<EpisodioDados> comprados)
+        {
+            string H(string texto) => System.Net.WebUtility.HtmlEncode(texto ?? "");
+            var episodios = string.Concat(comprados.Select(e => $"<li>{e.Numero} - {H(e.Nome)}</li>"));
+            return "<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>Área dos pais</title></head><body>"
+                + $"<h1>Área dos pais</h1><p>Conta: {H(c.Email)}</p><p>Idade dos filhos: {H(c.IdadeFilhos)}</p>"
+                + $"<h2>Episódios comprados</h2><ul>{episodios}</ul></body></html>";
+        }
 
         static string Base(HttpRequest r) => $"{r.Scheme}://{r.Host}";
 
