@@ -89,6 +89,12 @@ namespace RenvoNor.Tests
             Assert.EndsWith("6/video.mp4", episodio.LocalVideo);
             Assert.EndsWith("6/atividade.mp4", episodio.LocalAtividade);
             Assert.Equal("episode6.png", episodio.LocalImagem);
+
+            // Five records with one kind twice and another missing: the missing one stays null.
+            foreach (var tipo in new[] { 1, 2, 3, 4, 4 })
+                await Arquivos.Insert(new Arquivo { NumeroEpisodio = 9, TipoRelacao = tipo, UrlLocal = $"9/{tipo}" });
+            episodio = await bll.CarregarInformacoesEpisodioOnline(new Episodio { Numero = 9 });
+            Assert.Equal(("9/1", null), (episodio.LocalClip, episodio.LocalImagemClipe));
         }
 
         [Fact]

@@ -737,13 +737,12 @@ namespace RenvoNor.Core.Bll
             {
                 // This branch is reached only with five or more records. The numbers 3, 1, 2, 4
                 // and 5 are compared directly against TipoRelacao, each one matching a single kind
-                // of file. If a kind is absent, FirstOrDefault returns null before UrlLocal is
-                // read.
-                episodio.LocalImagem = arquivo != null ? arquivo.FirstOrDefault(x => x.TipoRelacao == 3).UrlLocal : null;
-                episodio.LocalClip = arquivo != null ? arquivo.FirstOrDefault(x => x.TipoRelacao == 1).UrlLocal : null;
-                episodio.LocalVideo = arquivo != null ? arquivo.FirstOrDefault(x => x.TipoRelacao == 2).UrlLocal : null;
-                episodio.LocalAtividade = arquivo != null ? arquivo.FirstOrDefault(x => x.TipoRelacao == 4).UrlLocal : null;
-                episodio.LocalImagemClipe = arquivo != null ? arquivo.FirstOrDefault(x => x.TipoRelacao == 5).UrlLocal : null;
+                // of file. A kind that is absent leaves its field null.
+                episodio.LocalImagem = arquivo != null ? arquivo.FirstOrDefault(x => x.TipoRelacao == 3)?.UrlLocal : null;
+                episodio.LocalClip = arquivo != null ? arquivo.FirstOrDefault(x => x.TipoRelacao == 1)?.UrlLocal : null;
+                episodio.LocalVideo = arquivo != null ? arquivo.FirstOrDefault(x => x.TipoRelacao == 2)?.UrlLocal : null;
+                episodio.LocalAtividade = arquivo != null ? arquivo.FirstOrDefault(x => x.TipoRelacao == 4)?.UrlLocal : null;
+                episodio.LocalImagemClipe = arquivo != null ? arquivo.FirstOrDefault(x => x.TipoRelacao == 5)?.UrlLocal : null;
             }
 
             return episodio;
