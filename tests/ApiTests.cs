@@ -88,6 +88,8 @@ namespace RenvoNor.Tests
             Assert.Equal(SituacaoVideo.Processando, video.Situacao);
             Assert.Equal(2, video.NumeroEpisodio);
             Assert.Null((await processamento.CriarMeuVideo(gravado, "gravado.mp4", 2, new Usuario { Token = "x" }, Resolucao._400x500, CancellationToken.None, 1))?.Chave);
+            // A cancelled upload is not sent.
+            Assert.Null(await processamento.CriarMeuVideo(gravado, "gravado.mp4", 2, usuario, Resolucao._400x500, new CancellationToken(true), 1));
 
             await processamento.IniciarProcessamento(video.Chave);
             var pronto = await processamento.ObterSituacaoMeuVideo(video.Chave);

@@ -24,7 +24,7 @@ namespace RenvoNor.Core.Api
 
                 var content = new ByteArrayPart(conteudoVideo, nomeArquivo);
 
-                var bst = await api.CriarMeuVideo(content, usuario?.Token, numeroEpisodio, Convert.ToInt32(resolucao), tempoVideo);
+                var bst = await api.CriarMeuVideo(content, usuario?.Token, numeroEpisodio, Convert.ToInt32(resolucao), tempoVideo, cToken);
 
                 if (bst.IsSuccessStatusCode)
                 {

@@ -3,6 +3,7 @@ using System;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 namespace RenvoNor.Datasource.Api
 {
@@ -157,12 +158,12 @@ namespace RenvoNor.Datasource.Api
         }
 
         /// <inheritdoc />
-        public virtual Task<HttpResponseMessage> CriarMeuVideo(Refit.ByteArrayPart arquivoUpload, string usuarioToken, int numeroEpisodio, int resolucao, double tempoVideo)
+        public virtual Task<HttpResponseMessage> CriarMeuVideo(Refit.ByteArrayPart arquivoUpload, string usuarioToken, int numeroEpisodio, int resolucao, double tempoVideo, CancellationToken cToken)
         {
-            // Five arguments, one of them the upload part. Their order and types must match the
-            // array below, with tempoVideo as double.
-            var arguments = new object[] { arquivoUpload, usuarioToken, numeroEpisodio, resolucao, tempoVideo };
-            var func = requestBuilder.BuildRestResultFuncForMethod("CriarMeuVideo", new Type[] { typeof(Refit.ByteArrayPart), typeof(string), typeof(int), typeof(int), typeof(double) });
+            // Six arguments, one of them the upload part and the last the request's cancellation.
+            // Their order and types must match the array below, with tempoVideo as double.
+            var arguments = new object[] { arquivoUpload, usuarioToken, numeroEpisodio, resolucao, tempoVideo, cToken };
+            var func = requestBuilder.BuildRestResultFuncForMethod("CriarMeuVideo", new Type[] { typeof(Refit.ByteArrayPart), typeof(string), typeof(int), typeof(int), typeof(double), typeof(CancellationToken) });
             return (Task<HttpResponseMessage>)func(Client, arguments);
         }
     }

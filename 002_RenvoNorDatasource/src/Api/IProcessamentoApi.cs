@@ -1,6 +1,7 @@
 namespace RenvoNor.Datasource.Api {
     using Refit;
     using System.Net.Http;
+    using System.Threading;
     using System.Threading.Tasks;
 
     /// <summary>
@@ -21,6 +22,6 @@ namespace RenvoNor.Datasource.Api {
         [Post("/processamento/v1/upload?token={usuarioToken}&episodio={numeroEpisodio}&resolucao={resolucao}&tempoVideo={tempoVideo}")]
         Task<System.Net.Http.HttpResponseMessage> CriarMeuVideo([AliasAs("arquivoUpload")] ByteArrayPart arquivoUpload,
                                           [AliasAs("usuarioToken")] string usuarioToken, [AliasAs("numeroEpisodio")] int numeroEpisodio,
-                                          [AliasAs("resolucao")] int resolucao, [AliasAs("tempoVideo")] double tempoVideo);
+                                          [AliasAs("resolucao")] int resolucao, [AliasAs("tempoVideo")] double tempoVideo, CancellationToken cToken);
     }
 }

@@ -114,8 +114,9 @@ namespace RenvoNor.Mobile.Pages
                 }
                 await bll.BaixarVideoProcessado(meuVideo, _cancelar.Token);
             }
-            catch (OperationCanceledException)
+            catch (Exception erro) when (erro is OperationCanceledException || _cancelar.IsCancellationRequested)
             {
+                // Back cancels the upload and the rest; what fails because of it shows nothing.
             }
             catch (Exception erro)
             {
