@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using RenvoNor.Core.DTO;
 using RenvoNor.Core.Interfaces;
+using RenvoNor.Datasource.Repository.Base;
 using RenvoNor.Datasource.Repository.Entity;
 using RenvoNor.Shared.Enums;
 using Renvonor.Ioc.Injection;
@@ -31,6 +32,10 @@ namespace RenvoNor.Tests
             var criado = await usuarios.Criar(new LoginUsuarioDTO { Email = email, Senha = "1234", IdadeFilhos = "3,5" });
             Assert.True(criado.Logado && criado.CodigoUsuario > 0 && !string.IsNullOrEmpty(criado.Token));
             Assert.True(await usuarios.VerificarUsuarioExiste(email, "1234"));
+            // The device keeps only a hash of the password, and a login here is answered from it.
+            Assert.NotEqual("1234", criado.Senha);
+            Assert.Equal(criado.Token, (await usuarios.Login(email, "1234")).Token);
+            Assert.Equal(1, await Injector.Resolver<IPersistenceBase<Usuario>>().Count());
 
             // A new device: the server answers only for the right password.
             Ambiente.NovoBanco();
@@ -116,7 +121,7 @@ namespace RenvoNor.Tests
 
             usuario.IdadeFilhos = "4,8";
             await Injector.Resolver<IUsuarioAcessoApiCore>().SalvarUsuario(usuario);
-            Assert.Equal("4,8", (await Injector.Resolver<IUsuarioAcessoApiCore>().Login(usuario)).IdadeFilhos);
+            Assert.Equal("4,8", (await Injector.Resolver<IUsuarioAcessoApiCore>().Login(new Usuario { Email = usuario.Email, Senha = "1234" })).IdadeFilhos);
         }
     }
 }

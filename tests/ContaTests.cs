@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using RenvoNor.Core.Interfaces;
+using RenvoNor.Datasource.Repository.Base;
 using RenvoNor.Datasource.Repository.Entity;
 using RenvoNor.Mobile.Extensoes;
 using RenvoNor.Mobile.Utils;
@@ -55,6 +56,7 @@ namespace RenvoNor.Tests
             Tela.Clicar(Tela.Achar<Button>(Tela.Login, "btnEntrar"));
             SignedIn(email);
             Assert.Equal(2, Tela.Mensagens.Length);
+            Assert.NotEqual("1234", Injector.Resolver<IPersistenceBase<Usuario>>().Get(u => u.Email == email).Result.Senha);
         }
 
         [Fact]

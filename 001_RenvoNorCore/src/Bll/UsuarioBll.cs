@@ -6,6 +6,7 @@ using RenvoNor.Datasource.Repository.Base;
 using RenvoNor.Datasource.Repository.Entity;
 using System;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Threading.Tasks;
 
 namespace RenvoNor.Core.Bll
@@ -38,6 +39,7 @@ namespace RenvoNor.Core.Bll
             {
                 logado.CodigoUsuario = usuario.Codigo;
                 logado.Token = usuario.TokenUsuario;
+                logado.Senha = GerarHashSenha(dto.Senha);
                 logado.Logado = true;
 
                 await Injector.Resolver<IPersistenceBase<Usuario>>().Insert(logado);
@@ -55,7 +57,7 @@ namespace RenvoNor.Core.Bll
             var logado = await Injector.Resolver<IPersistenceBase<Usuario>>()
                                        .Get(i => i.Email.Equals(email));
 
-            if (logado == null || string.IsNullOrEmpty(logado?.Token) || !string.Equals(logado.Senha, senha, StringComparison.Ordinal))
+            if (logado == null || string.IsNullOrEmpty(logado?.Token) || !ConferirSenha(logado.Senha, senha))
             {
                 logado = new Usuario()
                 {
@@ -77,7 +79,7 @@ namespace RenvoNor.Core.Bll
                     logado.IdadeFilhos = usuarioApi.IdadeFilhos;
                     logado.Nome = usuarioApi.Nome;
                     logado.Token = usuarioApi.TokenUsuario;
-                    logado.Senha = senha;
+                    logado.Senha = GerarHashSenha(senha);
                     logado.Logado = true;
 
                     await Injector.Resolver<IPersistenceBase<Usuario>>().Insert(logado);
@@ -114,7 +116,7 @@ namespace RenvoNor.Core.Bll
                     logado.IdadeFilhos = usuarioApi.IdadeFilhos;
                     logado.Nome = usuarioApi.Nome;
                     logado.Token = usuarioApi.TokenUsuario;
-                    logado.Senha = usuarioApi.Senha;
+                    logado.Senha = GerarHashSenha(usuarioApi.Senha);
                     logado.Logado = true;
 
                     await Injector.Resolver<IPersistenceBase<Usuario>>().Insert(logado);
@@ -155,6 +157,23 @@ namespace RenvoNor.Core.Bll
             }
 
             return new Usuario();
+        }
+
+        /// <summary>
+        /// A senha guardada no banco local: sal e hash PBKDF2 (SHA-256) em base64, "sal:hash".
+        /// Uma conta sem senha (criada pelo Facebook) continua sem senha.
+        /// </summary>
+        static string GerarHashSenha(string senha, byte[] sal = null)
+        {
+            if (string.IsNullOrEmpty(senha)) return senha;
+            sal = sal ?? RandomNumberGenerator.GetBytes(16);
+            return $"{Convert.ToBase64String(sal)}:{Convert.ToBase64String(Rfc2898DeriveBytes.Pbkdf2(senha, sal, 100000, HashAlgorithmName.SHA256, 32))}";
+        }
+
+        static bool ConferirSenha(string guardada, string senha)
+        {
+            var sal = new byte[16];
+            return guardada?.Length > 24 && Convert.TryFromBase64String(guardada.Substring(0, 24), sal, out _) && guardada == GerarHashSenha(senha, sal);
         }
     }
 }
