@@ -84,8 +84,9 @@ namespace RenvoNor.Tests
             Tela.TocarNoCartao(3, "tapActivity");
             Assert.Equal("Esse episódio ainda não tem atividade.", Tela.Mensagens.Last());
 
+            // The refusal's dialog is answered on the main thread, which the tap must leave free.
             Plugin.Permissions.CrossPermissions.Current.Answers[Permission.Camera] = PermissionStatus.Denied;
-            Tela.TocarNoCartao(1, "tapPlayClip");
+            Assert.True(Task.Run(() => Tela.TocarNoCartao(1, "tapPlayClip")).Wait(TimeSpan.FromSeconds(20)));
             Assert.StartsWith("Você deve permitir acesso à camera", Tela.Mensagens.Last());
             Assert.IsType<Principal>(Tela.PaginaNoTopo(activity));
 

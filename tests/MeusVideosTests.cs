@@ -11,6 +11,8 @@ using RenvoNor.Mobile.Pages;
 using RenvoNor.Mobile.ViewModels;
 using RenvoNor.Shared.Enums;
 using Renvonor.Ioc.Injection;
+using Plugin.Permissions;
+using Plugin.Permissions.Abstractions;
 using Xamarin.Forms;
 using XLabs.Platform.Services;
 using Xunit;
@@ -41,6 +43,11 @@ namespace RenvoNor.Tests
             Assert.Equal(DSHelper.FileWrapper.GetPath(Pasta.MeusVideos), Path.GetDirectoryName(video.EndVideoLocal));
             Assert.Equal(File.ReadAllText(video.EndVideoOriginal), File.ReadAllText(video.EndVideoLocal));
             Assert.True(File.Exists(video.EndMiniaturaLocal));
+
+            CrossPermissions.Current.Answers[Permission.Storage] = PermissionStatus.Denied;
+            Assert.True(Task.Run(() => Tela.TocarNoCartao(1, "tapRecord")).Wait(TimeSpan.FromSeconds(20)));
+            Assert.StartsWith("Você deve permitir acesso à camera", Tela.Mensagens.Last());
+            Assert.IsType<Principal>(Tela.PaginaNoTopo(activity));
 
             EpisodioVM.IsLoginAnonimo = true;
             Tela.TocarNoCartao(1, "tapRecord");

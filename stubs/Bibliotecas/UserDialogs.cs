@@ -1,5 +1,6 @@
 // Stand-in for Acr.UserDialogs: the dialogs the app opens. Nothing is drawn; each message it is
-// asked to show is kept in Messages, and a confirmation is answered with ConfirmAnswer.
+// asked to show is kept in Messages, and a confirmation is answered with ConfirmAnswer, on the
+// main thread, where a user's tap on a dialog arrives.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -49,7 +50,9 @@ namespace Acr.UserDialogs
         public Task<bool> ConfirmAsync(string message, string title, string okText, string cancelText)
         {
             Alert(message, title, okText);
-            return Task.FromResult(ConfirmAnswer);
+            var resposta = new TaskCompletionSource<bool>();
+            Xamarin.Forms.Device.BeginInvokeOnMainThread(() => resposta.SetResult(ConfirmAnswer));
+            return resposta.Task;
         }
 
         class Progress : IProgressDialog

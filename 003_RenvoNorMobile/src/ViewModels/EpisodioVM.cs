@@ -336,11 +336,7 @@ namespace RenvoNor.Mobile.ViewModels
                 {
                     if (!string.IsNullOrEmpty(LocalClip))
                     {
-                        bool permissao = false;
-                        Task.Run(async () =>
-                        {
-                            permissao = await ObterPermissao();
-                        }).Wait();
+                        bool permissao = await ObterPermissao();
 
                         if (permissao)
                         {
@@ -396,11 +392,7 @@ namespace RenvoNor.Mobile.ViewModels
                   
                     if (!string.IsNullOrEmpty(LocalClip))
                     {
-                        bool permissao = false;
-                        Task.Run(async () =>
-                        { 
-                            permissao = await ObterPermissao();
-                        }).Wait();
+                        bool permissao = await ObterPermissao();
 
                         if (permissao)
                         {
