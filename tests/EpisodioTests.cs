@@ -172,6 +172,11 @@ namespace RenvoNor.Tests
             Assert.StartsWith("Compra Efetuada com Sucesso.", Tela.Mensagens.Last());
             Assert.Equal(new[] { 2, 3 }, (await Injector.Resolver<IEpisodioApiCore>().ListarEpisodioPorUsuario(usuario.CodigoUsuario)).Select(e => e.Numero));
 
+            // After the reload a tap still runs its action once.
+            var mensagens = Tela.Mensagens.Length;
+            Tela.TocarNoCartao(3, "tapActivity");
+            Assert.Equal(mensagens + 1, Tela.Mensagens.Length);
+
             new InAppBillingHelper().ConsumeProductsToBuyAgain();
             await Ambiente.Aguardar(() => Task.FromResult(loja.Purchases.Count == 0));
         }

@@ -34,8 +34,9 @@ namespace RenvoNor.Mobile.Views
 			if (episodios != null)
 			{
 				var observableCollection = new ObservableCollection<EpisodioVM>(episodios);
-				// Each call adds another handler, so repeated reloads run Carrosel_CriandoItem
-				// more than once per created item.
+				// The handler is removed before it is added, so a reload runs Carrosel_CriandoItem
+				// once per created item.
+				carrosel.CriandoItem -= Carrosel_CriandoItem;
 				carrosel.CriandoItem += Carrosel_CriandoItem;
 				carrosel.BindingContext = observableCollection;
 				carrosel.ItemsSource = observableCollection;
