@@ -105,6 +105,8 @@ namespace RenvoNor.Tests
             await baixar.DownloadFileAsync(Par("HTTP/1.1 200 OK\r\nContent-Disposition: attachment; filename=\"..\"\r\nContent-Length: 3\r\nConnection: close\r\n\r\nabc"),
                 null, CancellationToken.None);
             Assert.Equal("abc", File.ReadAllText(Path.Combine(assets, "tmp.zip")));
+
+            await Assert.ThrowsAnyAsync<Exception>(() => baixar.DownloadFileAsync(Par("HTTP/1.1 404 Not Found\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"), null, CancellationToken.None));
         }
     }
 }

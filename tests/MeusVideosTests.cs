@@ -65,6 +65,10 @@ namespace RenvoNor.Tests
             Tela.TocarNoCartao(1, "tapRecord", aguardar: false);
             Tela.Esperar(() => Tela.Mensagens.Any(m => m.StartsWith("Ocorreu um erro no processamento do vídeo,")), 60);
             Tela.Esperar(() => Tela.PaginaNoTopo(activity) is Principal && Tela.FaixaMeusVideos.Children.Count == 0);
+
+            // A processed video that can't be fetched fails instead of passing as downloaded.
+            await Assert.ThrowsAnyAsync<Exception>(() => Injector.Resolver<IMeuVideoBll>().BaixarVideoProcessado(
+                new MeuVideo { Chave = "falha", UrlVideoRemoto = Ambiente.Servidor + "/midia/nao-existe.mp4" }, System.Threading.CancellationToken.None));
         }
 
         [Fact]

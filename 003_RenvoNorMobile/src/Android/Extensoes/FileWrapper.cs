@@ -130,8 +130,8 @@ namespace RenvoNor.Mobile.Android.Extensoes
         }
 
         /// <summary>
-        /// This overload never throws: errors, cancellation and a non-Activity Forms.Context are
-        /// all caught inside, so callers cannot tell success from failure by exceptions.
+        /// Errors, cancellation and a non-Activity Forms.Context reach the caller, so a failed
+        /// download is never taken for a finished one.
         /// </summary>
         public async Task DownloadFile(string urlToDownload, string filename, IProgress<int> progessReporter, CancellationToken cToken)
         {
@@ -152,7 +152,7 @@ namespace RenvoNor.Mobile.Android.Extensoes
 
                         // Cancelling the token calls WebClient.CancelAsync, which ends the pending
                         // download call.
-                        cToken.Register(() => client.CancelAsync());
+                        using var registro = cToken.Register(() => client.CancelAsync());
                         _error = null;
                         // The completion error is captured and rethrown after the await, so it
                         // surfaces in this method.
@@ -162,14 +162,15 @@ namespace RenvoNor.Mobile.Android.Extensoes
                         if (_error != null)
                             throw _error;
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
+                        throw;
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-
+                throw;
             }
         }
 
@@ -181,8 +182,8 @@ namespace RenvoNor.Mobile.Android.Extensoes
 
         public async Task<byte[]> UploadFile(string urlToUpload, string filename, IProgress<int> progessReporter, CancellationToken cToken)
         {
-            // Unlike DownloadFile there is no catch here: a non-Activity context, cancellation or
-            // upload error reaches the caller.
+            // As in DownloadFile, a non-Activity context, cancellation or upload error reaches
+            // the caller.
             var window = (Forms.Context as global::Android.App.Activity).Window;
             window.AddFlags(global::Android.Views.WindowManagerFlags.KeepScreenOn | global::Android.Views.WindowManagerFlags.TurnScreenOn);
             window.SetFlags(global::Android.Views.WindowManagerFlags.KeepScreenOn,
@@ -193,7 +194,7 @@ namespace RenvoNor.Mobile.Android.Extensoes
                 byte[] _result;
                 Exception _error;
 
-                cToken.Register(() => client.CancelAsync());
+                using var registro = cToken.Register(() => client.CancelAsync());
                 _result = null;
                 _error = null;
                 client.UploadFileCompleted += (sender, e) =>

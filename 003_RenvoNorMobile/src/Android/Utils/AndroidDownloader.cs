@@ -21,7 +21,7 @@ namespace RenvoNor.Mobile.Android.Utils
         {
             try
             {
-                 var httpClient = new HttpClient();
+                 using var httpClient = new HttpClient();
 
                 var pathToNewFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/Assets";
                 if (!Directory.Exists(pathToNewFolder))
@@ -80,9 +80,9 @@ namespace RenvoNor.Mobile.Android.Utils
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-
+                throw;
             }
         }
         /// <summary>
