@@ -92,9 +92,12 @@ namespace RenvoNor.Mobile.Android.Extensoes
         {
             if (recorder != null && _gravando)
             {
-                _camera?.Release();
+                // The recorder stops before its camera is released, and the released camera is
+                // dropped so that the next recording opens a new one.
                 recorder?.Stop();
                 recorder?.Release();
+                _camera?.Release();
+                _camera = null;
                 _timer?.Stop();
                 _gravando = false;
             }
@@ -116,6 +119,7 @@ namespace RenvoNor.Mobile.Android.Extensoes
                     !front && info.Facing == CameraFacing.Back)
                 {
                     c = Camera.Open(i);
+                    break;
                 }
             }
             // The fallback call passes front as false, so the recursion stops after one level.
@@ -178,16 +182,19 @@ namespace RenvoNor.Mobile.Android.Extensoes
             catch (Exception ex)
             {
 
-                // Releasing the camera is best effort. The original exception is rethrown, so
-                // _gravando stays false and the timer is not started.
+                // Releasing the recorder and the camera is best effort, and the camera is dropped so
+                // that a retry opens a new one. The original exception is rethrown, so _gravando
+                // stays false and the timer is not started.
                 try
                 {
+                    recorder?.Release();
                     _camera?.Release();
                 }
                 catch (Exception e2)
                 {
 
                 }
+                _camera = null;
                 throw;
             }
 
