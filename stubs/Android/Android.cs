@@ -225,6 +225,7 @@ namespace Android.Content
         public Intent SetPackage(string packageName) { Package = packageName; return this; }
         public Intent SetType(string type) { Type = type; return this; }
         public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
+        public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent PutExtra(string name, string value) { Extras[name] = value; return this; }
         public Intent PutExtra(string name, Java.Lang.Object value) { Extras[name] = value; return this; }
 

@@ -157,6 +157,7 @@ namespace RenvoNor.Mobile.Pages
         /// </summary>
         public async void VDadosFilhos_Concluido(object sender, Usuario e)
         {
+            _isAnonymousLogin = false;
             if (e != null)
             {
                 OcultarLogin();

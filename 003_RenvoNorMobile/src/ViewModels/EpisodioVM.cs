@@ -146,8 +146,9 @@ namespace RenvoNor.Mobile.ViewModels
                     }
                     catch (Exception)
                     {
-                        // Entries already added by the try block stay in vms, and the local list
-                        // is appended after them. No message is shown on this path.
+                        // Entries already added by the try block are dropped, and the local list
+                        // takes their place. No message is shown on this path.
+                        vms.Clear();
                         var todosEpisodios = await Injector.Resolver<IEpisodioBll>().ListarEpisodiosLocal();
                         foreach (var episodio in todosEpisodios)
                         {

@@ -56,7 +56,7 @@ namespace RenvoNor.Mobile.Android.Extensoes
             share.PutExtra(Intent.ExtraSubject, "RenvoNor");
             var intent = Intent.CreateChooser(share, "RenvoNor");
             intent.SetFlags(ActivityFlags.ClearTop);
-            intent.SetFlags(ActivityFlags.NewTask);
+            intent.AddFlags(ActivityFlags.NewTask);
             
             Xamarin.Forms.Forms.Context.StartActivity(intent);
         }
