@@ -135,42 +135,28 @@ namespace RenvoNor.Mobile.Android.Extensoes
         /// </summary>
         public async Task DownloadFile(string urlToDownload, string filename, IProgress<int> progessReporter, CancellationToken cToken)
         {
-            try
-            {
-                 var window = (Forms.Context as global::Android.App.Activity).Window;
-                 window.AddFlags(global::Android.Views.WindowManagerFlags.KeepScreenOn | global::Android.Views.WindowManagerFlags.TurnScreenOn);
-                 // Passing KeepScreenOn as both value and mask keeps it set; TurnScreenOn from
-                 // AddFlags is left unchanged.
-                 window.SetFlags(global::Android.Views.WindowManagerFlags.KeepScreenOn,
-                     global::Android.Views.WindowManagerFlags.KeepScreenOn);
+            var window = (Forms.Context as global::Android.App.Activity).Window;
+            window.AddFlags(global::Android.Views.WindowManagerFlags.KeepScreenOn | global::Android.Views.WindowManagerFlags.TurnScreenOn);
+            // Passing KeepScreenOn as both value and mask keeps it set; TurnScreenOn from
+            // AddFlags is left unchanged.
+            window.SetFlags(global::Android.Views.WindowManagerFlags.KeepScreenOn,
+                global::Android.Views.WindowManagerFlags.KeepScreenOn);
 
-                using (var client = new WebClient())
-                {                    
-                    try
-                    {
-                        Exception _error;
-
-                        // Cancelling the token calls WebClient.CancelAsync, which ends the pending
-                        // download call.
-                        using var registro = cToken.Register(() => client.CancelAsync());
-                        _error = null;
-                        // The completion error is captured and rethrown after the await, so it
-                        // surfaces in this method.
-                        client.DownloadFileCompleted += (sender, e) => _error = e.Error;                     
-                        client.DownloadProgressChanged += (sender, e) => { progessReporter.Report(e.ProgressPercentage); };
-                        await client.DownloadFileTaskAsync(new Uri(urlToDownload), filename);
-                        if (_error != null)
-                            throw _error;
-                    }
-                    catch (Exception)
-                    {
-                        throw;
-                    }
-                }
-            }
-            catch (Exception)
+            using (var client = new WebClient())
             {
-                throw;
+                Exception _error;
+
+                // Cancelling the token calls WebClient.CancelAsync, which ends the pending
+                // download call.
+                using var registro = cToken.Register(() => client.CancelAsync());
+                _error = null;
+                // The completion error is captured and rethrown after the await, so it
+                // surfaces in this method.
+                client.DownloadFileCompleted += (sender, e) => _error = e.Error;
+                client.DownloadProgressChanged += (sender, e) => { progessReporter.Report(e.ProgressPercentage); };
+                await client.DownloadFileTaskAsync(new Uri(urlToDownload), filename);
+                if (_error != null)
+                    throw _error;
             }
         }
 
