@@ -1,6 +1,6 @@
 // Stand-in for the app's REST server (the host behind Endpoints.BaseEirpointUrl, which can't be
 // had here). It answers the routes of the Datasource Refit interfaces under /api in the shapes
-// that 001_RenvoNorCore/src/Api reads, and keeps users, tokens, purchases and uploaded videos in
+// that RenvoNor.Core/src/Api reads, and keeps users, tokens, purchases and uploaded videos in
 // memory. Episodes and their media URLs come from episodios.json; the media are placeholders
 // served from /midia.
 // Start: dotnet run --project stubs/Servidor -- --urls http://127.0.0.1:5080
