@@ -1,0 +1,20 @@
+namespace RenvoNor.Core.DTO
+{
+    using System;
+    using System.Linq;
+    using System.Collections.Generic;
+    using System.Threading.Tasks;
+    using System.Net.Http;
+    using Refit;
+    using Newtonsoft.Json;
+    using Newtonsoft.Json.Converters;
+    using System.Net.Http.Headers;
+    using RenvoNor.Shared.Enums;
+
+    public class UsuarioLoginDTO
+    {
+        public string Token { get; set; }
+
+        public bool VideoRotativoAtivado { get; set; }
+    }
+}
