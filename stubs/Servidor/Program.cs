@@ -1,4 +1,4 @@
-// Stand-in for the app's REST server (the host behind Endpoints.BaseEirpointUrl, which can't be
+// Stand-in for the app's REST server (the host behind Endpoints.BaseEndpointUrl, which can't be
 // had here). It answers the routes of the Datasource Refit interfaces under /api in the shapes
 // that RenvoNor.Core/src/Api reads, and keeps users, tokens, purchases and uploaded videos in
 // memory. Episodes and their media URLs come from episodios.json; the media are placeholders

@@ -9,7 +9,7 @@ namespace RenvoNor.Datasource.Api
         /// <summary>
         /// The RENVONOR_API_URL environment variable, when set, points the app at another server.
         /// </summary>
-        public static string BaseEirpointUrl { get { return Environment.GetEnvironmentVariable("RENVONOR_API_URL") ?? "https://api.service.example/api"; } }
+        public static string BaseEndpointUrl { get { return Environment.GetEnvironmentVariable("RENVONOR_API_URL") ?? "https://api.service.example/api"; } }
 
         /// <summary>
         /// Builds a new HttpClient on every call. The timeout is in seconds and defaults to 35. The
@@ -18,7 +18,7 @@ namespace RenvoNor.Datasource.Api
         public static HttpClient BaseRenvoNorHttpClient(double timeout = 35.0, string token = null)
         {
             HttpClient httpClient = new HttpClient();
-            httpClient.BaseAddress = new Uri(BaseEirpointUrl);
+            httpClient.BaseAddress = new Uri(BaseEndpointUrl);
             httpClient.Timeout = TimeSpan.FromSeconds(timeout);
             if (token != null) httpClient.DefaultRequestHeaders.Add("token", token);
 

@@ -88,14 +88,14 @@ namespace RenvoNor.Mobile.Pages
                     if (Device.RuntimePlatform != Device.iOS)
                     {
                         var token = ContextoRenvonor.UsuarioLogado?.Token;
-                        WebView.Abrir(Endpoints.BaseEirpointUrl + "/comum/redir/pais?token=" + token);
+                        WebView.Abrir(Endpoints.BaseEndpointUrl + "/comum/redir/pais?token=" + token);
                     }
                     else
                     {
                         await Uteis.ValidarControleParental(() =>
                         {
                             var token = ContextoRenvonor.UsuarioLogado?.Token;
-                            WebView.Abrir(Endpoints.BaseEirpointUrl + "/comum/redir/pais?token=" + token);
+                            WebView.Abrir(Endpoints.BaseEndpointUrl + "/comum/redir/pais?token=" + token);
                         });
                     }
                 }
