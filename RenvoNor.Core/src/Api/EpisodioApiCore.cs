@@ -15,11 +15,11 @@ namespace RenvoNor.Core.Api
     {
         public async Task<List<EpisodioDTO>> ListarEpisodiosApi()
         {
-            var bst = await RestService.For<IEpisodioApi>(Endpoints.BaseRenvoNorHttpClient()).ListarEpisodios();
+            var resposta = await RestService.For<IEpisodioApi>(Endpoints.BaseRenvoNorHttpClient()).ListarEpisodios();
 
-            if (bst.IsSuccessStatusCode)
+            if (resposta.IsSuccessStatusCode)
             {
-                var conteudo = await bst.Content.ReadAsStringAsync();
+                var conteudo = await resposta.Content.ReadAsStringAsync();
 
                 return JsonConvert.DeserializeObject<RespostaDTO<List<EpisodioDTO>>>(conteudo).Conteudo;
             }
@@ -31,11 +31,11 @@ namespace RenvoNor.Core.Api
         {
             try
             {
-                var bst = await RestService.For<IEpisodioApi>(Endpoints.BaseRenvoNorHttpClient()).ListarEpisodiosDisponiveis();
+                var resposta = await RestService.For<IEpisodioApi>(Endpoints.BaseRenvoNorHttpClient()).ListarEpisodiosDisponiveis();
 
-                if (bst.IsSuccessStatusCode)
+                if (resposta.IsSuccessStatusCode)
                 {
-                    var conteudo = await bst.Content.ReadAsStringAsync();
+                    var conteudo = await resposta.Content.ReadAsStringAsync();
 
                     return JsonConvert.DeserializeObject<RespostaDTO<List<EpisodioDTO>>>(conteudo).Conteudo;
                 }
@@ -50,11 +50,11 @@ namespace RenvoNor.Core.Api
 
         public async Task<bool> VerificarEpisodioDisponivel(int numeroEpisodio)
         {
-            var bst = await RestService.For<IEpisodioApi>(Endpoints.BaseRenvoNorHttpClient()).VerificarEpisodioDisponivel(numeroEpisodio);
+            var resposta = await RestService.For<IEpisodioApi>(Endpoints.BaseRenvoNorHttpClient()).VerificarEpisodioDisponivel(numeroEpisodio);
 
-            if (bst.IsSuccessStatusCode)
+            if (resposta.IsSuccessStatusCode)
             {
-                var conteudo = await bst.Content.ReadAsStringAsync();
+                var conteudo = await resposta.Content.ReadAsStringAsync();
 
                 return JsonConvert.DeserializeObject<RespostaDTO<bool>>(conteudo).Conteudo;
             }
@@ -64,11 +64,11 @@ namespace RenvoNor.Core.Api
 
         public async Task<List<EpisodioDTO>> ListarEpisodioPorUsuario(int usuarioId)
         {
-            var bst = await RestService.For<IEpisodioApi>(Endpoints.BaseRenvoNorHttpClient()).ListarEpisodiosPorUsuario(usuarioId);
+            var resposta = await RestService.For<IEpisodioApi>(Endpoints.BaseRenvoNorHttpClient()).ListarEpisodiosPorUsuario(usuarioId);
 
-            if (bst.IsSuccessStatusCode)
+            if (resposta.IsSuccessStatusCode)
             {
-                var conteudo = await bst.Content.ReadAsStringAsync();
+                var conteudo = await resposta.Content.ReadAsStringAsync();
 
                 return JsonConvert.DeserializeObject<RespostaDTO<List<EpisodioDTO>>>(conteudo).Conteudo;
             }
@@ -78,11 +78,11 @@ namespace RenvoNor.Core.Api
 
         public async Task<List<EpisodioDTO>> BaixarEpisodio(string chave, int episodio)
         {
-            var bst = await RestService.For<IEpisodioApi>(Endpoints.BaseRenvoNorHttpClient()).BaixarEpisodio(chave, episodio);
+            var resposta = await RestService.For<IEpisodioApi>(Endpoints.BaseRenvoNorHttpClient()).BaixarEpisodio(chave, episodio);
 
-            if (bst.IsSuccessStatusCode)
+            if (resposta.IsSuccessStatusCode)
             {
-                var conteudo = await bst.Content.ReadAsStreamAsync();
+                var conteudo = await resposta.Content.ReadAsStreamAsync();
             }
 
             return new List<EpisodioDTO>();
@@ -90,11 +90,11 @@ namespace RenvoNor.Core.Api
 
         public async Task<string> ObterUrlEpisodio(string chave, string token)
         {
-            var bst = await RestService.For<IEpisodioApi>(Endpoints.BaseRenvoNorHttpClient(35, token)).ObterUrlEpisodio(chave);
+            var resposta = await RestService.For<IEpisodioApi>(Endpoints.BaseRenvoNorHttpClient(35, token)).ObterUrlEpisodio(chave);
 
-            if (bst.IsSuccessStatusCode)
+            if (resposta.IsSuccessStatusCode)
             {
-                var conteudo = await bst.Content.ReadAsStringAsync();
+                var conteudo = await resposta.Content.ReadAsStringAsync();
 
                 return JsonConvert.DeserializeObject<RespostaDTO<string>>(conteudo).Conteudo;
             }

@@ -15,11 +15,11 @@ namespace RenvoNor.Core.Api
     {
         public async Task AdicionaCompraEpisodio(EpisodioCompra episodioCompra)
         {
-            var bst = await RestService.For<IEpisodioCompraApi>(Endpoints.BaseRenvoNorHttpClient()).AdicionaCompraEpisodio(episodioCompra);
+            var resposta = await RestService.For<IEpisodioCompraApi>(Endpoints.BaseRenvoNorHttpClient()).AdicionaCompraEpisodio(episodioCompra);
 
-            if (bst.IsSuccessStatusCode)
+            if (resposta.IsSuccessStatusCode)
             {
-                var conteudo = await bst.Content.ReadAsStringAsync();
+                var conteudo = await resposta.Content.ReadAsStringAsync();
 
                 var response = JsonConvert.DeserializeObject<EpisodioCompraDTO>(conteudo);
             }
@@ -27,11 +27,11 @@ namespace RenvoNor.Core.Api
 
         public async Task<List<EpisodioDisponivelDTO>> ListarEpisodiosStore(int numeroEpisodio)
         {
-            var bst = await RestService.For<IEpisodioCompraApi>(Endpoints.BaseRenvoNorHttpClient()).ListarEpisodiosStore(numeroEpisodio);
+            var resposta = await RestService.For<IEpisodioCompraApi>(Endpoints.BaseRenvoNorHttpClient()).ListarEpisodiosStore(numeroEpisodio);
 
-            if (bst.IsSuccessStatusCode)
+            if (resposta.IsSuccessStatusCode)
             {
-                var conteudo = await bst.Content.ReadAsStringAsync();
+                var conteudo = await resposta.Content.ReadAsStringAsync();
 
                 return JsonConvert.DeserializeObject<RespostaDTO<List<EpisodioDisponivelDTO>>>(conteudo).Conteudo;
             }
@@ -41,11 +41,11 @@ namespace RenvoNor.Core.Api
 
         public async Task<List<EpisodioDisponivelDTO>> ListarEpisodiosByIdProduct(string productId)
         {
-            var bst = await RestService.For<IEpisodioCompraApi>(Endpoints.BaseRenvoNorHttpClient()).ListarEpisodiosByIdProduct(productId);
+            var resposta = await RestService.For<IEpisodioCompraApi>(Endpoints.BaseRenvoNorHttpClient()).ListarEpisodiosByIdProduct(productId);
 
-            if (bst.IsSuccessStatusCode)
+            if (resposta.IsSuccessStatusCode)
             {
-                var conteudo = await bst.Content.ReadAsStringAsync();
+                var conteudo = await resposta.Content.ReadAsStringAsync();
 
                 return JsonConvert.DeserializeObject<RespostaDTO<List<EpisodioDisponivelDTO>>>(conteudo).Conteudo;
             }

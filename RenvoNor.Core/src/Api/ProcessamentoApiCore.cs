@@ -24,11 +24,11 @@ namespace RenvoNor.Core.Api
 
                 var content = new ByteArrayPart(conteudoVideo, nomeArquivo);
 
-                var bst = await api.CriarMeuVideo(content, usuario?.Token, numeroEpisodio, Convert.ToInt32(resolucao), tempoVideo, cToken);
+                var resposta = await api.CriarMeuVideo(content, usuario?.Token, numeroEpisodio, Convert.ToInt32(resolucao), tempoVideo, cToken);
 
-                if (bst.IsSuccessStatusCode)
+                if (resposta.IsSuccessStatusCode)
                 {
-                    var conteudo = await bst.Content.ReadAsStringAsync();
+                    var conteudo = await resposta.Content.ReadAsStringAsync();
 
                     responseDTO = JsonConvert.DeserializeObject<RespostaDTO<MeuVideoDTO>>(conteudo);
                 }
@@ -52,11 +52,11 @@ namespace RenvoNor.Core.Api
 
         public async Task IniciarProcessamento(string chave)
         {
-            var bst = await RestService.For<IProcessamentoApi>(Endpoints.BaseRenvoNorHttpClient()).IniciarProcessamento(chave);
+            var resposta = await RestService.For<IProcessamentoApi>(Endpoints.BaseRenvoNorHttpClient()).IniciarProcessamento(chave);
 
-            if (bst.IsSuccessStatusCode)
+            if (resposta.IsSuccessStatusCode)
             {
-                var conteudo = await bst.Content.ReadAsStringAsync();
+                var conteudo = await resposta.Content.ReadAsStringAsync();
             }
         }
 
@@ -66,11 +66,11 @@ namespace RenvoNor.Core.Api
 
             var api = RestService.For<IProcessamentoApi>(Endpoints.BaseRenvoNorHttpClient());
 
-            var bst = await api.ObterSituacaoMeuVideo(chave);
+            var resposta = await api.ObterSituacaoMeuVideo(chave);
 
-            if (bst.IsSuccessStatusCode)
+            if (resposta.IsSuccessStatusCode)
             {
-                var conteudo = await bst.Content.ReadAsStringAsync();
+                var conteudo = await resposta.Content.ReadAsStringAsync();
 
                 responseDTO = JsonConvert.DeserializeObject<RespostaDTO<MeuVideoDTO>>(conteudo);
             }

@@ -15,11 +15,11 @@ namespace RenvoNor.Core.Api
         {
             try
             {
-                var bst = await RestService.For<IUsuarioAcessoApi>(Endpoints.BaseRenvoNorHttpClient()).CriarUsuario(usuario);
+                var resposta = await RestService.For<IUsuarioAcessoApi>(Endpoints.BaseRenvoNorHttpClient()).CriarUsuario(usuario);
 
-                if (bst.IsSuccessStatusCode)
+                if (resposta.IsSuccessStatusCode)
                 {
-                    var conteudo = await bst.Content.ReadAsStringAsync();
+                    var conteudo = await resposta.Content.ReadAsStringAsync();
 
                     return JsonConvert.DeserializeObject<RespostaDTO<UsuarioDTO>>(conteudo).Conteudo;
                 }
@@ -34,11 +34,11 @@ namespace RenvoNor.Core.Api
 
         public async Task SalvarUsuario(Usuario usuario)
         {
-            var bst = await RestService.For<IUsuarioAcessoApi>(Endpoints.BaseRenvoNorHttpClient()).SalvarUsuario(usuario);
+            var resposta = await RestService.For<IUsuarioAcessoApi>(Endpoints.BaseRenvoNorHttpClient()).SalvarUsuario(usuario);
 
-            if (bst.IsSuccessStatusCode)
+            if (resposta.IsSuccessStatusCode)
             {
-                var conteudo = await bst.Content.ReadAsStringAsync();
+                var conteudo = await resposta.Content.ReadAsStringAsync();
             }
         }
 
@@ -46,11 +46,11 @@ namespace RenvoNor.Core.Api
         {
             try
             {
-                var bst = await RestService.For<IUsuarioAcessoApi>(Endpoints.BaseRenvoNorHttpClient()).RecuperaUsuarioLogin(usuario);
+                var resposta = await RestService.For<IUsuarioAcessoApi>(Endpoints.BaseRenvoNorHttpClient()).RecuperaUsuarioLogin(usuario);
 
-                if (bst.IsSuccessStatusCode)
+                if (resposta.IsSuccessStatusCode)
                 {
-                    var conteudo = await bst.Content.ReadAsStringAsync();
+                    var conteudo = await resposta.Content.ReadAsStringAsync();
 
                     return JsonConvert.DeserializeObject<RespostaDTO<UsuarioDTO>>(conteudo).Conteudo;
                 }
@@ -67,11 +67,11 @@ namespace RenvoNor.Core.Api
         {
             try
             {
-                var bst = await RestService.For<IUsuarioAcessoApi>(Endpoints.BaseRenvoNorHttpClient()).RecuperaUsuarioFacebook(usuario);
+                var resposta = await RestService.For<IUsuarioAcessoApi>(Endpoints.BaseRenvoNorHttpClient()).RecuperaUsuarioFacebook(usuario);
 
-                if (bst.IsSuccessStatusCode)
+                if (resposta.IsSuccessStatusCode)
                 {
-                    var conteudo = await bst.Content.ReadAsStringAsync();
+                    var conteudo = await resposta.Content.ReadAsStringAsync();
 
                     return JsonConvert.DeserializeObject<RespostaDTO<UsuarioDTO>>(conteudo).Conteudo;
                 }
@@ -89,11 +89,11 @@ namespace RenvoNor.Core.Api
         {
             try
             {
-                var bst = await RestService.For<IUsuarioAcessoApi>(Endpoints.BaseRenvoNorHttpClient()).VerificarUsuarioExiste(usuario);
+                var resposta = await RestService.For<IUsuarioAcessoApi>(Endpoints.BaseRenvoNorHttpClient()).VerificarUsuarioExiste(usuario);
 
-                if (bst.IsSuccessStatusCode)
+                if (resposta.IsSuccessStatusCode)
                 {
-                    var conteudo = await bst.Content.ReadAsStringAsync();
+                    var conteudo = await resposta.Content.ReadAsStringAsync();
                     var response = JsonConvert.DeserializeObject<RespostaDTO<string>>(conteudo);
 
                     if (response != null)
