@@ -57,9 +57,7 @@ namespace RenvoNor.Mobile.Android.Utils
                 // Example: episode 3, video gives <external
                 // storage>/Renvonor/3/episodio3.video.mp4.
                 var rootFolder = fileWrapper.GetPath(Pasta.Dcim) + "/Renvonor/";
-                var folder = numeroEpisodio;
-
-                var path = Path.Combine(rootFolder, folder.ToString());
+                var path = Path.Combine(rootFolder, numeroEpisodio.ToString());
 
                 if (!Directory.Exists(path))
                 {
@@ -135,7 +133,7 @@ namespace RenvoNor.Mobile.Android.Utils
 
                 if (e.PropertyName == "Status")
                 {
-                    switch (((IDownloadFile)sender).Status)
+                    switch (file.Status)
                     {
                         case DownloadFileStatus.COMPLETED:
                             InsertArquivoAfterDownload();
@@ -148,16 +146,15 @@ namespace RenvoNor.Mobile.Android.Utils
                 }
                 if (e.PropertyName == "TotalBytesWritten" || e.PropertyName == "TotalBytesExpected")
                 {
-                    var sendr = ((IDownloadFile)sender);
-                    var total = sendr.TotalBytesExpected;
-                    var bWrit = sendr.TotalBytesWritten;
+                    var total = file.TotalBytesExpected;
+                    var written = file.TotalBytesWritten;
 
                     // Skips reporting while the expected size is unknown or zero.
                     if (total > 0)
                     {
-                        double inMb = Math.Round(Convert.ToDouble(bWrit / total * 100));
+                        double percentage = Math.Round(Convert.ToDouble(written / total * 100));
 
-                        PercentageCallback?.Invoke($"{inMb}%");
+                        PercentageCallback?.Invoke($"{percentage}%");
                     }
                 }
             };
