@@ -37,7 +37,7 @@ namespace RenvoNor.Mobile.Views{
 				foreach (var item in meuVideos) {
 					var meuVideoView = new MeuVideoView(item);
 					meuVideoView.GestureRecognizers.Add(new TapGestureRecognizer((v, o) => {
-						OnTap?.Invoke(this, item as MeuVideo);
+						OnTap?.Invoke(this, item);
 					}));
 					slMeusVideos.Children.Add(meuVideoView);
 				}

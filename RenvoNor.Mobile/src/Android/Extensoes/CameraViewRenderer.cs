@@ -207,7 +207,6 @@ namespace RenvoNor.Mobile.Android.Extensoes
 
         private void Recorder_Error(object sender, MediaRecorder.ErrorEventArgs e)
         {
-            var error = 1;
         }
 
         /// <summary>
@@ -219,7 +218,6 @@ namespace RenvoNor.Mobile.Android.Extensoes
         {
             try
             {
-                Camera.Size tamanho = null;
                 var param = _camera.GetParameters();
                 if (param.SupportedVideoSizes != null)
                 {

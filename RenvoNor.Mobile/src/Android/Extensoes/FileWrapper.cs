@@ -115,7 +115,6 @@ namespace RenvoNor.Mobile.Android.Extensoes
 
         public byte[] ReadAllBytes(string fullPathName)
         {
-            var files = Directory.GetFiles(Path.GetDirectoryName(fullPathName));
             return File.ReadAllBytes(fullPathName);
         }
 
@@ -162,8 +161,7 @@ namespace RenvoNor.Mobile.Android.Extensoes
 
         public async Task<byte[]> UploadFile(string urlToUpload, string filename, IProgress<int> progessReporter)
         {
-            var res = await UploadFile(urlToUpload, filename, progessReporter, CancellationToken.None);
-            return res;
+            return await UploadFile(urlToUpload, filename, progessReporter, CancellationToken.None);
         }
 
         public async Task<byte[]> UploadFile(string urlToUpload, string filename, IProgress<int> progessReporter, CancellationToken cToken)

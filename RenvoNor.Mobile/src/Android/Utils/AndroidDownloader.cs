@@ -87,8 +87,7 @@ namespace RenvoNor.Mobile.Android.Utils
         {
             // FileMode.Create truncates any existing file with the same name, so a repeated
             // download overwrites it.
-            var stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None, bufferSize);
-            return stream;
+            return new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None, bufferSize);
         }
     }
 }
