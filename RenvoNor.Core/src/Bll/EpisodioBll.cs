@@ -130,14 +130,13 @@ namespace RenvoNor.Core.Bll
             }
             else
             {
-                // This branch is reached only with five or more records. The numbers 3, 1, 2, 4
-                // and 5 are compared directly against TipoRelacao, each one matching a single kind
-                // of file. A kind that is absent leaves its field null.
-                episodio.LocalImagem = arquivo != null ? arquivo.FirstOrDefault(x => x.TipoRelacao == 3)?.UrlLocal : null;
-                episodio.LocalClip = arquivo != null ? arquivo.FirstOrDefault(x => x.TipoRelacao == 1)?.UrlLocal : null;
-                episodio.LocalVideo = arquivo != null ? arquivo.FirstOrDefault(x => x.TipoRelacao == 2)?.UrlLocal : null;
-                episodio.LocalAtividade = arquivo != null ? arquivo.FirstOrDefault(x => x.TipoRelacao == 4)?.UrlLocal : null;
-                episodio.LocalImagemClipe = arquivo != null ? arquivo.FirstOrDefault(x => x.TipoRelacao == 5)?.UrlLocal : null;
+                // This branch is reached only with five or more records. Each field takes the
+                // record of its own kind of file; a kind that is absent leaves its field null.
+                episodio.LocalImagem = arquivo != null ? arquivo.FirstOrDefault(x => x.TipoRelacao == (int)TipoRelacaoArquivo.ImagemEpisodio)?.UrlLocal : null;
+                episodio.LocalClip = arquivo != null ? arquivo.FirstOrDefault(x => x.TipoRelacao == (int)TipoRelacaoArquivo.VideoClip)?.UrlLocal : null;
+                episodio.LocalVideo = arquivo != null ? arquivo.FirstOrDefault(x => x.TipoRelacao == (int)TipoRelacaoArquivo.VideoEpisodio)?.UrlLocal : null;
+                episodio.LocalAtividade = arquivo != null ? arquivo.FirstOrDefault(x => x.TipoRelacao == (int)TipoRelacaoArquivo.VideoAtividade)?.UrlLocal : null;
+                episodio.LocalImagemClipe = arquivo != null ? arquivo.FirstOrDefault(x => x.TipoRelacao == (int)TipoRelacaoArquivo.ImagemClip)?.UrlLocal : null;
             }
 
             return episodio;

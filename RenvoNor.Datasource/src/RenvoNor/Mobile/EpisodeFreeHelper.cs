@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using RenvoNor.Datasource.Repository.Base;
 using RenvoNor.Datasource.Repository.Entity;
+using RenvoNor.Shared.Enums;
 using Renvonor.Ioc.Injection;
 
 namespace RenvoNor.Mobile
@@ -28,7 +29,7 @@ namespace RenvoNor.Mobile
                     Tamanho = 141542,
                     CarimboData = 636503616000000000,
                     Tipo = "application/octet-stream",
-                    TipoRelacao = 3,
+                    TipoRelacao = (int)TipoRelacaoArquivo.ImagemEpisodio,
                     Identificador = "4ba8302a-58d2-4265-9a3b-8e25c6c6e205",
                     Alterado = false
                 });
@@ -40,7 +41,7 @@ namespace RenvoNor.Mobile
                     Tamanho = 10051475,
                     CarimboData = 636503616000000000,
                     Tipo = "application/octet-stream",
-                    TipoRelacao = 1,
+                    TipoRelacao = (int)TipoRelacaoArquivo.VideoClip,
                     Identificador = "c0aae619-0a13-4203-acfc-e941224b43f4",
                     Alterado = false
                 });
@@ -52,7 +53,7 @@ namespace RenvoNor.Mobile
                     Tamanho = 35959818,
                     CarimboData = 636503616000000000,
                     Tipo = "application/octet-stream",
-                    TipoRelacao = 2,
+                    TipoRelacao = (int)TipoRelacaoArquivo.VideoEpisodio,
                     Identificador = "683f4b29-59ee-4a03-a78e-e47d701c16f5",
                     Alterado = false
                 });
@@ -64,7 +65,7 @@ namespace RenvoNor.Mobile
                     Tamanho = 35959818,
                     CarimboData = 636503616000000000,
                     Tipo = "application/octet-stream",
-                    TipoRelacao = 4,
+                    TipoRelacao = (int)TipoRelacaoArquivo.VideoAtividade,
                     Identificador = "54540924-1feb-408a-a8d8-f12810fdaf15",
                     Alterado = false
                 });
@@ -76,7 +77,7 @@ namespace RenvoNor.Mobile
                     Tamanho = 141542,
                     CarimboData = 636503616000000000,
                     Tipo = "application/octet-stream",
-                    TipoRelacao = 5,
+                    TipoRelacao = (int)TipoRelacaoArquivo.ImagemClip,
                     Identificador = "d049b6f3-278d-4861-819d-36b4ed520c50",
                     Alterado = false
                 });
