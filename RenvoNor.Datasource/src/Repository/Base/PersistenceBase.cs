@@ -140,13 +140,13 @@ namespace RenvoNor.Datasource.Repository.Base
                 query = query.Where(predicate);
             }
 
-            var newObservableCollection = new List<T>();
+            var newList = new List<T>();
             foreach (var item in await query.ToListAsync())
             {
-                newObservableCollection.Add(item);
+                newList.Add(item);
             }
 
-            return newObservableCollection;
+            return newList;
         }
     }
 }
